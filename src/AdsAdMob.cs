@@ -1,0 +1,136 @@
+using UnityEngine;
+
+/// <summary>
+/// Adapter over GoogleAdsManager. It keeps its own flags for whether an interstitial or banner is
+/// on screen and whether it opened.
+/// </summary>
+public class AdsAdMob : IAdsPlatform
+{
+
+	private bool isShowed;
+	private bool wasShowed;
+	private bool isBannerShowed;
+	private bool wasBannerShowed;
+
+
+	public AdsAdMob()
+	{
+		GoogleAdsManager.OnInterstitialLoaded += IsLoaded;
+		GoogleAdsManager.OnInterstitialFiled += IsLoadedFiled;
+		GoogleAdsManager.OnInterstitialClosed += IsClosed;
+		GoogleAdsManager.OnInterstitialOpened += IsShow;
+
+		GoogleAdsManager.OnBannerLoaded += OnBannerLoaded;
+		GoogleAdsManager.OnBannerShow += OnBannerShow;
+		GoogleAdsManager.OnBannerFiled += OnBannerFiled;
+	}
+	~AdsAdMob()
+	{
+		GoogleAdsManager.OnInterstitialLoaded -= IsLoaded;
+		GoogleAdsManager.OnInterstitialFiled -= IsLoadedFiled;
+		GoogleAdsManager.OnInterstitialClosed -= IsClosed;
+		GoogleAdsManager.OnInterstitialOpened -= IsShow;
+
+		GoogleAdsManager.OnBannerLoaded -= OnBannerLoaded;
+		GoogleAdsManager.OnBannerShow -= OnBannerShow;
+		GoogleAdsManager.OnBannerFiled -= OnBannerFiled;
+	}
+
+	void IsLoaded()
+	{
+		if (Game.debug) Debug.LogWarning("############# AdMob loaded");
+		// Every loaded interstitial is shown at once.
+		GoogleAdsManager.current.ShowInterstitial();
+	}
+	void IsClosed()
+	{
+		if (Game.debug) Debug.LogWarning("############# AdMob close");
+		isShowed = false;
+	}
+	void IsLoadedFiled()
+	{
+		if (Game.debug) Debug.LogWarning("############# AdMob IsLoadedFiled");
+		isShowed = false;
+	}
+	void IsShow()
+	{
+		wasShowed = true;
+	}
+
+	public void ShowInterstitial ()
+	{
+
+		GoogleAdsManager.current.ShowInterstitial();
+		wasShowed = false;
+		// Stays true until the closed or failed callback clears it. wasShowed becomes true only
+		// when the opened callback fires.
+		isShowed = true;
+	}
+
+	public bool StillShow()
+	{
+		// In the editor no ad runs, so the ad is reported as finished and shown, which lets
+		// callers continue.
+		if (Application.isEditor) return false;
+		return isShowed;
+	}
+
+	public bool WasShow()
+	{ 
+		if (Application.isEditor) return true;
+		return wasShowed;
+	}
+
+	public void ShowVideoInterstitial()
+	{
+	}
+
+	public void ShowRewardVideo()
+	{
+	}
+
+	public void ShowBanner()
+	{
+		isBannerShowed = true;
+		GoogleAdsManager.current.ShowBanner();
+	}
+
+	public void HideBanner()
+	{
+		GoogleAdsManager.current.HideBanner();
+	}
+
+	public bool BannerStillShow()
+	{
+		return isBannerShowed;
+	}
+
+	public bool BannerWasShow()
+	{
+		return wasBannerShowed;
+	}
+
+	public bool CanShowBanner()
+	{
+		return true;
+	}
+
+
+	void OnBannerShow()
+	{
+		wasBannerShowed = true;
+	}
+	void OnBannerLoaded()
+	{
+		GoogleAdsManager.current.ShowBanner();
+	}
+	void OnBannerFiled()
+	{
+		isBannerShowed = false;
+	}
+
+	public bool HaveRewardVideo()
+	{
+		return false;
+	}
+}

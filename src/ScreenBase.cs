@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public abstract class ScreenBase : MonoBehaviour {
+
+    public Canvas canvas;
+    public UIRoot currentRoot;
+
+    public static ScreenBase currentScreen;
+
+    void Awake()
+    {
+        // The most recently awakened screen becomes current.
+        currentScreen = this;
+
+        // Subclasses initialise through OnAwake.
+        this.OnAwake();
+    }
+
+    public virtual void OnAwake()
+    {
+
+    }
+
+    public virtual void OnBackPress()
+    {
+
+    }
+}
