@@ -32,7 +32,7 @@ public class DialogManager : MonoBehaviour
     /// <summary>
     /// Returns null without opening anything when a dialog of this type is already open.
     /// </summary>
-    public static DialogBase ShowDialog(EDialogType dialogType, Dictionary<string, object> parameters)
+    public static DialogBase ShowDialog(EDialogType dialogType, Dictionary<string, object> parameters = null)
     {
         current.ClearNullDialogs();
 

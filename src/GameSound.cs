@@ -48,7 +48,7 @@ public class GameSound : MonoBehaviour
         if (clip == null)
             return null;
 
-        if (!GameSettings.SoundEnable)
+        if (!GameSettings.FXEnable)
             return null;
 
         GameSound obj = new GameObject(clip.name).AddComponent<GameSound>();

@@ -101,7 +101,7 @@ public class LevelUpDialog : DialogBase
             // Sharing resets the decline counter.
             PlayerPrefs.SetInt("SHARE_COUNT", 0);
             PlayerPrefs.Save();
-            EventAggregator.CallEvent(ESlotEvent.SlotEventSocialShare, new MessageShare(EShareType.levelup, levelText.text, bonusText.text));
+            EventAggregator.CallEvent(ESlotEvent.SlotEventSocialShare, new MessageShare(EShareType.levelUp, levelText.text, bonusText.text));
         }
         
 

@@ -162,7 +162,7 @@ public class MapDialog : DialogBase
     {
         yield return new WaitForSeconds(1);
 
-        int type = (int)EDialogType.MuseumDialog;
+        int type = (int)EDialogType.UnlockNewSlot;
         Dictionary<string, object> paramss = new Dictionary<string, object>();
         // The title key uses the 1-based game number.
         paramss.Add("locationName", Localization.Get("MUSEUM_GAME_TITLE_" + (new_game_id+1)));

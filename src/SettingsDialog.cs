@@ -18,7 +18,7 @@ public class SettingsDialog : DialogBase {
 	void Awake() {
 		// Set in Awake so the toggles start in the saved state.
 		toggleMusic.startsActive = GameSettings.MusicEnable;
-		toggleFx.startsActive = GameSettings.SoundEnable;
+		toggleFx.startsActive = GameSettings.FXEnable;
 		
 		labelLanguage.text = Localization.language;
 	}
@@ -37,8 +37,8 @@ public class SettingsDialog : DialogBase {
 	public void OnFXSet() {
 		// Writes only on a real change, so a callback that carries the current value leaves the
 		// setting alone.
-		if(GameSettings.SoundEnable != toggleFx.value) {
-			GameSettings.SoundEnable = toggleFx.value;
+		if(GameSettings.FXEnable != toggleFx.value) {
+			GameSettings.FXEnable = toggleFx.value;
 		}
 	}
 	

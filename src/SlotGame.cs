@@ -188,6 +188,9 @@ public class SlotGame : MonoBehaviour {
 		EventAggregator.AddListener(ESlotEvent.SlotEventShowRateUsWin, OnRateUs);
 		EventAggregator.AddListener(ESlotEvent.SlotEventShowGameAvailableWin, OnNewGame);
 		EventAggregator.AddListener(ESlotEvent.SlotEventHighlightSymbols, OnHighlightSymbols);
+		EventAggregator.AddListener(ESlotEvent.SlotEventLockReels, OnLockReels);
+		EventAggregator.AddListener(ESlotEvent.SlotEventHighlightBigSymbolStart, OnHighlightBigSymbolStart);
+		EventAggregator.AddListener(ESlotEvent.SlotEventHighlightBigSymbolFinish, OnHighlightBigSymbolFinish);
 	}
 
 	void OnDestroy() {
@@ -210,6 +213,9 @@ public class SlotGame : MonoBehaviour {
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventShowRateUsWin, OnRateUs);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventShowGameAvailableWin, OnNewGame);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventHighlightSymbols, OnHighlightSymbols);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventLockReels, OnLockReels);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventHighlightBigSymbolStart, OnHighlightBigSymbolStart);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventHighlightBigSymbolFinish, OnHighlightBigSymbolFinish);
 		// Clears pending queued events so none fire against a destroyed slot.
 		EventAggregator.ClearQueue ();
 		EventAggregator.CallEvent(ESlotEvent.SlotEventOnSlotUnloaded, null);
@@ -581,7 +587,7 @@ public class SlotGame : MonoBehaviour {
 		// Acts only when every reel is idle, not on the counter, so the queue is filled once per
 		// spin.
 		for(int i = 0; i < reels.Length; i++) {
-			if(reels[i].reelMode != UIReel.ReelMode.NONE)
+			if(reels[i].reelMode != EReelMode.none)
 				allStop = false;
 		}
 
@@ -717,7 +723,7 @@ public class SlotGame : MonoBehaviour {
 		var options = new Dictionary<string, object> {
 			{"name", message.artifactName}
 		};
-		DialogManager.ShowDialog(EDialogType.ArtifactDialog, options);
+		DialogManager.ShowDialog(EDialogType.ArtefactDialog, options);
 	}
 	private void OnRateUs(EventMessage mes) {
 		DialogManager.ShowDialog(EDialogType.RateUsDialog, null);
@@ -727,7 +733,7 @@ public class SlotGame : MonoBehaviour {
 		var options = new Dictionary<string, object> {
 			{"new_game", message}
 		};
-		DialogManager.ShowDialog(EDialogType.NewGameDialog, options);
+		DialogManager.ShowDialog(EDialogType.MapDialog, options);
 		Game.current.UpdateGameList();
 	}
 
@@ -744,6 +750,38 @@ public class SlotGame : MonoBehaviour {
 
 	private void OnHighlightSymbols(EventMessage mes) {
 
+	}
+
+	/// <summary>
+	/// Copies the ids, since OnSpin clears lockedReels and the message is played again from the
+	/// queue once the reels have stopped and their symbols can animate.
+	/// </summary>
+	private void OnLockReels(EventMessage mes) {
+		lockedReels = new List<int>(((MessageLockReels)mes).lockedReels);
+		foreach(UIReel reel in reels) {
+			for(int i = 0; lockedReels.Contains(reel.id) && i < reel.count; i++)
+				reel.AnimateSymbolWhileReelIsLocked(i);
+		}
+	}
+
+	private List<UISymbol> bigSymbols = new List<UISymbol>();
+
+	/// <summary>
+	/// Animates every visible row of the width reels from startReelId until the finish event.
+	/// </summary>
+	private void OnHighlightBigSymbolStart(EventMessage mes) {
+		MessageHightLightBigSymbols message = (MessageHightLightBigSymbols)mes;
+		for(int i = message.startReelId; i < message.startReelId + message.width; i++) {
+			for(int j = 0; j < reels[i].count; j++) {
+				bigSymbols.Add(GetSymbolOnReel(i, j));
+				GetSymbolOnReel(i, j).SetActive(message.playingTime, Color.white, false, EAnimationType.frame1);
+			}
+		}
+	}
+
+	private void OnHighlightBigSymbolFinish(EventMessage mes) {
+		bigSymbols.ForEach(symbol => symbol.SetNormal());
+		bigSymbols.Clear();
 	}
 
 	public UISymbol GetSymbolOnReel(int reel_id, int pos_on_reel) {

@@ -56,6 +56,7 @@ public class UIReel : MonoBehaviour
         EventAggregator.AddListener(ESlotEvent.SlotEventHighlightSymbols, OnReceiveHightLightCombination);
         EventAggregator.AddListener(ESlotEvent.SlotEventSpinModeChanged, OnSpinModeChanged);
         EventAggregator.AddListener(ESlotEvent.SlotEventAllReelsStop, OnAllReelsStop);
+        EventAggregator.AddListener(ESlotEvent.SlotEventShiftReel, OnShiftReel);
     }
 
     void OnDestroy()
@@ -68,6 +69,7 @@ public class UIReel : MonoBehaviour
         EventAggregator.RemoveListener(ESlotEvent.SlotEventHighlightSymbols, OnReceiveHightLightCombination);
         EventAggregator.RemoveListener(ESlotEvent.SlotEventSpinModeChanged, OnSpinModeChanged);
         EventAggregator.RemoveListener(ESlotEvent.SlotEventAllReelsStop, OnAllReelsStop);
+        EventAggregator.RemoveListener(ESlotEvent.SlotEventShiftReel, OnShiftReel);
     }
     // <--- MONOBEHAVIOUR METHODS
 
@@ -221,6 +223,15 @@ public class UIReel : MonoBehaviour
     }
 
     // SHIFT -->
+    void OnShiftReel(EventMessage mes)
+    {
+        MessageShiftReel mess = (MessageShiftReel)mes;
+        if (mess.reel_id != id)
+            return;
+        shift_list = new List<SymbolInfo>(mess.symbols);
+        reelMode = mess.direction < 0 ? EReelMode.shift_back : EReelMode.shift;
+    }
+
     void SetNextSymbolShift(int i, UISymbol currentSymbol)
     {
 

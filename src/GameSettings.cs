@@ -3,7 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Sound toggles stored in PlayerPrefs as 1 or 0; a missing key reads as enabled.
 /// </summary>
-public class Settings {
+public class GameSettings {
+
+	// Server settings, kept on Game.gameSettings.
+	public int ad_rewardvideo_left;
+	public string update_url = string.Empty;
 
 	public static bool VoicesEnable {
 		get {
@@ -36,6 +40,18 @@ public class Settings {
 		}
 		set {
 			PlayerPrefs.SetInt("MUSIC_ENABLE", (value) ? 1 : 0);
+			PlayerPrefs.Save();
+			// SoundBackground plays or pauses the music on these.
+			EventAggregator.CallEvent(value ? ESlotEvent.SlotEventSettingsMusicOn : ESlotEvent.SlotEventSettingsMusicOff, null);
+		}
+	}
+
+	public static string GameLanguage {
+		get {
+			return PlayerPrefs.GetString("GAME_LANGUAGE", "English");
+		}
+		set {
+			PlayerPrefs.SetString("GAME_LANGUAGE", value);
 			PlayerPrefs.Save();
 		}
 	}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The store and SDK set the build runs against.
+/// </summary>
+public enum EGamePlatform {
+	Android,
+	iPhone,
+	Amazon
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// What a social share tells about.
+/// </summary>
+public enum EShareType {
+	levelUp
+}

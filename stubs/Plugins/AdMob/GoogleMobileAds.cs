@@ -1,0 +1,144 @@
+// Stand-in for the Google Mobile Ads (AdMob) Unity plugin: interstitial and banner ads whose callbacks arrive on later frames, as the native side's do.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public enum AdPosition { Top, Bottom }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>Loads fill unless the ad unit id is empty (then OnAdFailedToLoad, as an invalid request).</summary>
+    public class InterstitialAd
+    {
+        /// <summary>Interstitials shown, counted over all instances (for tests).</summary>
+        public static int ShownCount;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        readonly string adUnitId;
+        bool loaded, destroyed;
+
+        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+
+        public void LoadAd(AdRequest request)
+        {
+            AdEventPump.Post(() =>
+            {
+                if (destroyed) return;
+                if (string.IsNullOrEmpty(adUnitId))
+                {
+                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Invalid request: no ad unit id" });
+                    return;
+                }
+                loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded() { return loaded && !destroyed; }
+
+        /// <summary>Opens on the next frame and closes on the frame after; an interstitial shows once.</summary>
+        public void Show()
+        {
+            if (!IsLoaded()) return;
+            loaded = false;
+            ShownCount++;
+            AdEventPump.Post(() =>
+            {
+                if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+                AdEventPump.Post(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+            });
+        }
+
+        public void Destroy() { destroyed = true; }
+    }
+
+    /// <summary>Shown once loaded until hidden; loads fill unless the ad unit id is empty.</summary>
+    public class BannerView
+    {
+        /// <summary>Banners on screen now (for tests).</summary>
+        public static readonly List<BannerView> OnScreen = new List<BannerView>();
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        readonly string adUnitId;
+        bool loaded, hidden, destroyed;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.adUnitId = adUnitId; }
+
+        public void LoadAd(AdRequest request)
+        {
+            AdEventPump.Post(() =>
+            {
+                if (destroyed) return;
+                if (string.IsNullOrEmpty(adUnitId))
+                {
+                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Invalid request: no ad unit id" });
+                    return;
+                }
+                loaded = true;
+                Refresh();
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            });
+        }
+
+        public void Show() { hidden = false; Refresh(); }
+        public void Hide() { hidden = true; Refresh(); }
+        public void Destroy() { destroyed = true; Refresh(); }
+
+        void Refresh()
+        {
+            OnScreen.Remove(this);
+            if (loaded && !hidden && !destroyed) OnScreen.Add(this);
+        }
+    }
+
+    /// <summary>Runs posted ad callbacks on the next frame (a callback posted while running waits for the frame after).</summary>
+    internal class AdEventPump : MonoBehaviour
+    {
+        static AdEventPump instance;
+        static readonly List<Action> pending = new List<Action>();
+
+        internal static void Post(Action callback)
+        {
+            if (instance == null)
+            {
+                var go = new GameObject("AdEventPump");
+                instance = go.AddComponent<AdEventPump>();
+                DontDestroyOnLoad(go);
+            }
+            pending.Add(callback);
+        }
+
+        void Update()
+        {
+            var now = pending.ToArray();
+            pending.Clear();
+            foreach (var callback in now) callback();
+        }
+
+        void OnDestroy() { pending.Clear(); }
+    }
+}

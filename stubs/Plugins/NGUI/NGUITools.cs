@@ -1,0 +1,115 @@
+// Stand-in for the NGUI toolkit: NGUITools helpers, BetterList and EventDelegate.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class NGUITools
+{
+	/// <summary>New child GameObject under parent (local position zero, scale one) carrying a new T.
+	/// Callable as NGUITools.AddChild&lt;T&gt;(parent) or parent.AddChild&lt;T&gt;().</summary>
+	public static T AddChild<T>(this GameObject parent) where T : Component
+	{
+		string name = typeof(T).Name;
+		if (name.StartsWith("UI")) name = name.Substring(2);
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localScale = Vector3.one;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The first T on go or on one of its parents.</summary>
+	public static T FindInParents<T>(this GameObject go) where T : Component
+	{
+		return go == null ? null : FindInParents<T>(go.transform);
+	}
+
+	public static T FindInParents<T>(Transform trans) where T : Component
+	{
+		while (trans != null)
+		{
+			T comp = trans.GetComponent<T>();
+			if (comp != null) return comp;
+			trans = trans.parent;
+		}
+		return null;
+	}
+}
+
+/// <summary>NGUI's growable list with a public backing buffer.</summary>
+public class BetterList<T>
+{
+	public T[] buffer;
+	public int size = 0;
+
+	public T this[int i]
+	{
+		get { return buffer[i]; }
+		set { buffer[i] = value; }
+	}
+
+	public void Add(T item)
+	{
+		if (buffer == null || size == buffer.Length)
+			Array.Resize(ref buffer, buffer == null ? 32 : buffer.Length * 2);
+		buffer[size++] = item;
+	}
+
+	public bool Remove(T item)
+	{
+		if (buffer == null) return false;
+		int i = Array.IndexOf(buffer, item, 0, size);
+		if (i < 0) return false;
+		--size;
+		Array.Copy(buffer, i + 1, buffer, i, size - i);
+		buffer[size] = default(T);
+		return true;
+	}
+
+	public void Clear() { size = 0; }
+}
+
+/// <summary>A call wired in the editor: a target behaviour and the name of a parameterless method, or a
+/// plain callback.</summary>
+[Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	public MonoBehaviour target;
+	public string methodName;
+	Callback mCallback;
+
+	public EventDelegate() { }
+	public EventDelegate(Callback call) { mCallback = call; }
+	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
+	public bool Execute()
+	{
+		if (mCallback != null) { mCallback(); return true; }
+		if (target == null || string.IsNullOrEmpty(methodName)) return false;
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			MethodInfo mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public |
+				BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			if (mi != null) { mi.Invoke(target, null); return true; }
+		}
+		return false;
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		// A copy, so a callback may change the list.
+		foreach (EventDelegate del in list.ToArray())
+			if (del != null) del.Execute();
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	{
+		EventDelegate del = new EventDelegate(callback);
+		list.Add(del);
+		return del;
+	}
+}

@@ -1,0 +1,225 @@
+// Stand-in for the Unity engine: assets (Texture2D, Sprite, AudioClip, TextAsset, AnimationCurve, AssetBundle, ...)
+// and the audio and rendering components.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        internal int m_Width, m_Height;
+        public int width => m_Width;
+        public int height => m_Height;
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
+
+        /// <summary>Takes the size from PNG bytes; false (size kept) for anything else.</summary>
+        public bool LoadImage(byte[] data) => LoadImage(data, false);
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+            m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return true;
+        }
+    }
+
+    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        /// <summary>In pixels from the rect's corner, as Unity reports it.</summary>
+        public Vector2 pivot { get; private set; }
+        public Vector4 border { get; private set; }
+
+        Sprite() { }
+
+        /// <summary>pivot is given normalized (0..1), as in Unity.</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0,
+            SpriteMeshType meshType = SpriteMeshType.Tight, Vector4 border = default)
+            => new Sprite
+            {
+                texture = texture, rect = rect, border = border,
+                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+            };
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+
+        AudioClip() { }
+
+        /// <summary>A clip of lengthSamples / frequency seconds (no sound data).</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+    }
+
+    public class TextAsset : Object
+    {
+        readonly string m_Text;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Text = text ?? ""; }
+        public string text => m_Text;
+        public byte[] bytes => Encoding.UTF8.GetBytes(m_Text);
+        public override string ToString() => m_Text;
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+        }
+    }
+
+    /// <summary>Evaluate interpolates linearly between the keys and holds the end values outside them.</summary>
+    [Serializable]
+    public class AnimationCurve
+    {
+        [SerializeField] Keyframe[] m_Keys;
+
+        public AnimationCurve() : this(new Keyframe[0]) { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get => (Keyframe[])m_Keys.Clone();
+            set => m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray();
+        }
+        public int length => m_Keys.Length;
+        public Keyframe this[int index] => m_Keys[index];
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public int AddKey(Keyframe key)
+        {
+            keys = m_Keys.Append(key).ToArray();
+            return Array.IndexOf(m_Keys, key);
+        }
+
+        public float Evaluate(float time)
+        {
+            if (m_Keys.Length == 0) return 0;
+            if (time <= m_Keys[0].time) return m_Keys[0].value;
+            for (int i = 1; i < m_Keys.Length; i++)
+            {
+                Keyframe a = m_Keys[i - 1], b = m_Keys[i];
+                if (time <= b.time) return b.time > a.time ? a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time) : b.value;
+            }
+            return m_Keys[m_Keys.Length - 1].value;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+    }
+
+    /// <summary>Holds the assets the host registered under the bundle's name (EngineHost.RegisterAssetBundle).</summary>
+    public sealed class AssetBundle : Object
+    {
+        internal Object[] assets;
+
+        internal static AssetBundle FromBytes(byte[] bytes)
+        {
+            string text = Encoding.UTF8.GetString(bytes ?? new byte[0]).Trim();
+            string name = text.StartsWith("assetbundle:") ? text.Substring("assetbundle:".Length) : null;
+            if (name == null || !EngineHost.bundles.TryGetValue(name, out Object[] assets))
+            {
+                Debug.LogError("The AssetBundle can't be loaded: no bundle registered for its data.");
+                return null;
+            }
+            return new AssetBundle { name = name, assets = assets };
+        }
+
+        /// <summary>The assets' names in lower case.</summary>
+        public string[] GetAllAssetNames() => assets.Select(a => a.name.ToLowerInvariant()).ToArray();
+
+        /// <summary>"Assets/&lt;name&gt;.unity" when a scene of the bundle's name is registered.</summary>
+        public string[] GetAllScenePaths() => EngineHost.HasScene(name) ? new[] { "Assets/" + name + ".unity" } : new string[0];
+
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
+        public Object LoadAsset(string name, Type type)
+        {
+            string n = Path.GetFileNameWithoutExtension(name);
+            foreach (Object a in assets)
+                if (string.Equals(a.name, n, StringComparison.OrdinalIgnoreCase) && Resources.As(a, type) is Object found) return found;
+            return null;
+        }
+
+        /// <summary>The registered assets stay alive (they are shared by every load of the bundle).</summary>
+        public void Unload(bool unloadAllLoadedObjects) => destroyed = true;
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop, mute;
+        public bool playOnAwake = true;
+        float m_Volume = 1f;
+        [NonSerialized] bool playing;
+        [NonSerialized] float startTime, pausedAt, oneShotEnd;
+
+        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
+
+        float Elapsed => clip == null ? 0 : loop ? Mathf.Repeat(Time.time - startTime, clip.length) : Mathf.Min(Time.time - startTime, clip.length);
+
+        /// <summary>Playing in game time: until the clip's length has passed, or forever when looping.</summary>
+        public bool isPlaying => (playing && clip != null && (loop || Time.time - startTime < clip.length)) || Time.time < oneShotEnd;
+        public float time { get => playing ? Elapsed : pausedAt; set { startTime = Time.time - value; pausedAt = value; } }
+
+        public void Play()
+        {
+            if (clip == null) return;
+            if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
+            playing = true;
+            startTime = Time.time;
+        }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (clip != null && isActiveAndEnabled) oneShotEnd = Mathf.Max(oneShotEnd, Time.time + clip.length);
+        }
+        public void Pause()
+        {
+            if (!playing) return;
+            pausedAt = Elapsed;
+            playing = false;
+        }
+        public void Stop() { playing = false; pausedAt = 0; oneShotEnd = 0; }
+
+        internal override void EngineEnable() { if (playOnAwake && clip != null) Play(); }
+        internal override void EngineDisable() => Stop();
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public int sortingOrder;
+    }
+}
