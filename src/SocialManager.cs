@@ -14,6 +14,8 @@ public class SocialManager : MonoBehaviour
     void Awake()
     {
         current = this;
+        // The signed-in provider is read in every scene.
+        DontDestroyOnLoad(gameObject);
     }
 
     void Start()

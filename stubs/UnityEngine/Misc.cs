@@ -51,13 +51,9 @@ namespace UnityEngine
             if (!EngineHost.Quiet) Console.WriteLine(kind + (message ?? "Null"));
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
-        public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
     }
 
     /// <summary>Kept in memory; Save writes them to EngineHost.PlayerPrefsPath.</summary>
@@ -103,6 +99,7 @@ namespace UnityEngine
     /// <summary>Settable by the host; EngineHost.Reset restores the defaults (Android, not the editor).</summary>
     public static class Application
     {
+        static Application() => Reset();
         public static RuntimePlatform platform { get; set; }
         public static bool isEditor { get; set; }
         public static string streamingAssetsPath { get; set; }
@@ -133,6 +130,7 @@ namespace UnityEngine
 
     public static class Screen
     {
+        static Screen() => Reset();
         public static int width { get; set; }
         public static int height { get; set; }
         public static int sleepTimeout { get; set; }

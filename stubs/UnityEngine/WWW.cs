@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW doing real I/O (HTTP through one shared HttpClient, files from disk) and WWWForm.
+// Stand-in for the Unity engine: WWW doing real I/O (HTTP through one shared HttpClient, files from disk).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,12 +24,10 @@ namespace UnityEngine
         bool done;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Dictionary<string, string> m_Headers = new Dictionary<string, string>();
         AssetBundle m_Bundle;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Url = url;
@@ -55,7 +53,6 @@ namespace UnityEngine
         public string error => done ? m_Error : null;
         public byte[] bytes => done ? m_Bytes : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => done ? m_Headers : new Dictionary<string, string>();
         public override bool keepWaiting => !done;
 
         /// <summary>A new texture sized from the PNG bytes.</summary>
@@ -94,23 +91,11 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await http.SendAsync(request).ConfigureAwait(false))
                 {
                     m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    m_Headers = response.Headers.Concat(response.Content.Headers)
-                        .GroupBy(h => h.Key.ToUpperInvariant()).ToDictionary(g => g.Key, g => string.Join(", ", g.First().Value));
                     if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
             catch (Exception e) { m_Error = e.Message; }
             finally { finished = true; }
         }
-    }
-
-    /// <summary>Fields sent url-encoded.</summary>
-    public sealed class WWWForm
-    {
-        readonly List<string> fields = new List<string>();
-        public void AddField(string fieldName, string value) => fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
     }
 }

@@ -1,0 +1,74 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameTest
+{
+	[Fact]
+	public void BootReachesTheLobbyWithTheServersGameList()
+	{
+		ToLobby();
+		Assert.Equal("lobby", Application.loadedLevelName);
+		Assert.Equal(new[] { "player/login", "payments/list", "games/list", "other_games/list", "other_games/direct_banners" },
+			Paths.Take(5));
+		Assert.Contains("token-push-project", server.Requests[0].Body);
+		Assert.Equal(5, Game.current.gameList.Count);
+		LobbyGameItem locked = LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 5);
+		Assert.Equal("Olympus", locked.info.game_name);
+		Assert.False(locked.info.isUnlocked);
+		Assert.Equal(5000, Player.current.money1);
+	}
+
+	[Fact]
+	public void AFailedRequestOpensErrorDialogAndRetrySendsItAgain()
+	{
+		Start("games_list_fails_once");
+		Assert.True(EngineHost.RunUntil(() => Dialog<ErrorDialog>() != null));
+		ErrorDialog dialog = Dialog<ErrorDialog>();
+		Assert.Equal("maintenance", dialog.descrText.text);
+		dialog.OnQuitClick();
+		Assert.True(EngineHost.QuitRequested);
+		dialog.OnRetryClick();
+		Assert.True(EngineHost.RunUntil(LobbyShown));
+		Assert.Equal(2, Paths.Count(p => p == "games/list"));
+		Assert.Equal(5, Game.current.gameList.Count);
+	}
+
+	[Fact]
+	public void BackKeyClosesTheTopDialogFirstThenReachesTheScreen()
+	{
+		ToLobby();
+		DialogManager.ShowDialog(EDialogType.SettingsDialog);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.RunFor(1f);
+		Assert.Null(Dialog<SettingsDialog>());
+		Assert.False(EngineHost.QuitRequested);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void TheCarouselFillsFromTheGameListAndADragSnapsAnItemToTheFront()
+	{
+		ToLobby();
+		LobbyGameSelector ring = LobbyGameSelector.instance;
+		LobbyGameItemHolder front = ring.holderList[0];
+		Assert.Equal(1, front.item.game_id);
+		Assert.Equal("Ancient Egypt", front.item.nameLabel.text);
+		Assert.Equal(7, ring.holderList.Count(h => h.item != null));
+
+		ring.gameObject.SendMessage("OnPress", true);
+		for (int i = 0; i < 10; i++)
+		{
+			ring.gameObject.SendMessage("OnDrag", new Vector2(-20, 0));
+			EngineHost.Step();
+		}
+		ring.gameObject.SendMessage("OnPress", false);
+		EngineHost.RunFor(3f);
+
+		LobbyGameItemHolder atFront = ring.holderList.Single(h => Mathf.Abs(Mathf.Abs(h.currentAngle) - 180f) < 0.01f);
+		Assert.NotSame(front, atFront);
+		Assert.Equal(2, atFront.item.game_id);
+	}
+}
