@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	/// <summary>The game-server address the boot scene gives GameServer.</summary>
 	public static string domain;
@@ -17,8 +17,21 @@ public static class Scenes
 		domain = serverUrl;
 		EngineHost.RegisterScene("boot", Boot);
 		EngineHost.RegisterScene("lobby", Lobby);
+		RegisterLobbyParts();
+		RegisterSlot();
+		RegisterBonusGames();
+		RegisterShop();
 		RegisterDialogs();
 	}
+
+	// Each part of the game registers its scenes and dialog builders in its own file.
+	static partial void RegisterLobbyParts();
+	static partial void RegisterSlot();
+	static partial void RegisterBonusGames();
+	static partial void RegisterShop();
+
+	/// <summary>Builds the insides of a dialog's prefab beyond what Wire gives it.</summary>
+	static readonly Dictionary<Type, Action<GameObject>> dialogBuilders = new Dictionary<Type, Action<GameObject>>();
 
 	/// <summary>A root object, inactive while it is built, so Awake sees it wired.</summary>
 	public static GameObject Root(string name, Action<GameObject> build)
@@ -161,6 +174,9 @@ public static class Scenes
 				GameObject go = new GameObject(t.Name);
 				DialogBase dialog = (DialogBase)go.AddComponent(t);
 				Wire(dialog);
+				Action<GameObject> build;
+				if (dialogBuilders.TryGetValue(t, out build))
+					build(go);
 				EDialogType type = dialog.GetDialogType();
 				// GotBonusDialog keeps the base type; the lobby opens it as BonusBuyback.
 				if (t == typeof(GotBonusDialog))
