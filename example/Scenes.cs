@@ -103,11 +103,17 @@ public static partial class Scenes
 			ads = new GameObject("AdsControllers");
 			ads.SetActive(false);
 			game.AdsControllersObject = ads;
+			// The managers are children of Game, so they live through scene loads with it.
+			Add<GameServer>(Child(go, "GameServer")).domain = domain;
+			Add<DialogManager>(Child(go, "DialogManager"));
+			Add<OtherGamesController>(Child(go, "OtherGamesController"));
+			Add<SocialManager>(Child(go, "SocialManager"));
+			Add<FacebookManager>(Child(go, "FacebookManager"));
+			Add<GameResourcesLoader>(Child(go, "GameResourcesLoader"));
+			Add<SpriteVideoCache>(Child(go, "SpriteVideoCache"));
 		});
 		ads.AddComponent<AdsController>();
 		ads.SetActive(true);
-		Root("GameServer", go => Add<GameServer>(go).domain = domain);
-		Root("DialogManager", go => Add<DialogManager>(go));
 		Root("UITransition", go =>
 		{
 			Transition t = go.AddComponent<Transition>();
@@ -116,11 +122,6 @@ public static partial class Scenes
 			t.anim = Add<SpriteAnimation>(t.childLocker.gameObject);
 			t.anim.frames = new[] { BlankSprite("loading0"), BlankSprite("loading1") };
 		});
-		Root("OtherGamesController", go => Add<OtherGamesController>(go));
-		Root("SocialManager", go => Add<SocialManager>(go));
-		Root("FacebookManager", go => Add<FacebookManager>(go));
-		Root("GameResourcesLoader", go => Add<GameResourcesLoader>(go));
-		Root("SpriteVideoCache", go => Add<SpriteVideoCache>(go));
 	}
 
 	/// <summary>The lobby: the ring of machines, the bonus buttons and the wheel.</summary>
