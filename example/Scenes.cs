@@ -19,6 +19,7 @@ public static partial class Scenes
 		EngineHost.RegisterScene("lobby", Lobby);
 		RegisterLobbyParts();
 		RegisterSlot();
+		RegisterSlotParts();
 		RegisterBonusGames();
 		RegisterShop();
 		RegisterDialogs();
@@ -27,6 +28,7 @@ public static partial class Scenes
 	// Each part of the game registers its scenes and dialog builders in its own file.
 	static partial void RegisterLobbyParts();
 	static partial void RegisterSlot();
+	static partial void RegisterSlotParts();
 	static partial void RegisterBonusGames();
 	static partial void RegisterShop();
 
@@ -129,7 +131,8 @@ public static partial class Scenes
 	{
 		Root("LobbyScreen", go =>
 		{
-			Add<LobbyScreen>(go);
+			LobbyScreen lobby = Add<LobbyScreen>(go);
+			lobby.buttonFreeCoins.onClick.Add(new EventDelegate(lobby, "OnFreeCoinsClick"));
 			GameObject ring = Child(go, "LobbyGameSelector");
 			LobbyGameSelector selector = ring.AddComponent<LobbyGameSelector>();
 			for (int id = 1; id <= 5; id++)
@@ -140,18 +143,19 @@ public static partial class Scenes
 				item.isOtherGames = true;
 				item.other_games_id = id;
 			}
-			BonusButton<BonusController>(go, "BonusButton");
-			DailyBonusController daily = BonusButton<DailyBonusController>(go, "WheelButton");
+			BonusButton<BonusController>(go, "BonusButton", "OnCollectClick");
+			DailyBonusController daily = BonusButton<DailyBonusController>(go, "WheelButton", "OnClickSpin");
 			daily.wheel = Child(go, "Wheel").AddComponent<BonusWheel>();
 		});
 	}
 
-	/// <summary>A button whose label is localized when it can be collected.</summary>
-	static T BonusButton<T>(GameObject parent, string name) where T : Component
+	/// <summary>A button calling handler on its controller, whose label is localized when it can be collected.</summary>
+	static T BonusButton<T>(GameObject parent, string name, string handler) where T : MonoBehaviour
 	{
 		GameObject go = Child(parent, name);
-		go.AddComponent<UIButton>();
+		UIButton button = go.AddComponent<UIButton>();
 		T c = Add<T>(go);
+		button.onClick.Add(new EventDelegate(c, handler));
 		go.GetComponentInChildren<UILabel>(true).gameObject.AddComponent<UILocalize>();
 		return c;
 	}

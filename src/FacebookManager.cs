@@ -28,7 +28,7 @@ public class FacebookManager : MonoBehaviour
         if (Game.debug) Debug.Log("Is game showing? " + isGameShown);
     }
 
-    private void CallFBLogin()
+    public void CallFBLogin()
     {
         FB.Login("public_profile,email,user_friends", this.LoginCallback);
     }
@@ -104,7 +104,7 @@ public class FacebookManager : MonoBehaviour
         }
     }
 
-    private void CallFBLogout()
+    public void CallFBLogout()
     {
         FB.Logout();
     }

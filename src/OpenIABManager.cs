@@ -157,6 +157,8 @@ public class OpenIABManager : MonoBehaviour
 
         if (listPurchase.Count > 0)
             StartCoroutine(ConsumeQueue());
+        else
+            CheckOldPurchase();
     }
 
     void queryInventoryFailedEvent(string error)
@@ -211,6 +213,8 @@ public class OpenIABManager : MonoBehaviour
     {
         if (Game.debug)
             Debug.Log("#############  consumePurchaseFailedEvent: " + error);
+        listPurchase.Remove(currentPurchase);
+        currentPurchase = null;
     }
 
 
@@ -249,7 +253,7 @@ public class OpenIABManager : MonoBehaviour
 
     void AmazonPurchaseEvent(PurchaseResponse args)
     {
-        if (args == null) {
+        if (args == null || args.PurchaseReceipt == null) {
 
             if (Game.debug)
                 Debug.LogWarning("################ AMAZON #############  PurchaseResponse = NULL");

@@ -25,4 +25,9 @@ public abstract class ScreenBase : MonoBehaviour {
     {
 
     }
+
+    public void OnMenuClick()
+    {
+        DialogManager.ShowDialog(EDialogType.MenuDialog, new System.Collections.Generic.Dictionary<string, object> { { "location", Application.loadedLevelName } });
+    }
 }

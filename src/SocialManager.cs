@@ -64,12 +64,11 @@ public class SocialManager : MonoBehaviour
         EventAggregator.CallEvent(ESlotEvent.SlotEventSocialProfileChanged, null);
     }
 
-    // FacebookManager keeps its login and logout private; SendMessage reaches them.
     void OnSocialLogin(EventMessage mes)
     {
         Provider provider = ((MessageSocial)mes).provider;
         if (provider == Provider.FACEBOOK)
-            FacebookManager.current.SendMessage("CallFBLogin");
+            FacebookManager.current.CallFBLogin();
         else
             SoomlaProfile.Login(provider);
     }
@@ -79,7 +78,7 @@ public class SocialManager : MonoBehaviour
         Provider provider = ((MessageSocial)mes).provider;
         if (provider == Provider.FACEBOOK)
         {
-            FacebookManager.current.SendMessage("CallFBLogout");
+            FacebookManager.current.CallFBLogout();
             SetProvider(null);
         }
         else

@@ -1,53 +1,10 @@
-using UnityEngine;
-
 /// <summary>
-/// Counts down to the next timed bonus in game time. StartTimer keeps one timer on its own object
-/// while time is left and clears current when none is; at zero the timer raises
-/// SlotEventBonusTimerFinished and current becomes null.
+/// Counts down to the next timed bonus; at zero raises SlotEventBonusTimerFinished.
 /// </summary>
-public class TimerBonus : MonoBehaviour
+public class TimerBonus : TimerBase<TimerBonus>
 {
-	public static TimerBonus current;
-
-	public float timeLeft;
-
-	void Awake()
+	protected override ESlotEvent finishedEvent
 	{
-		current = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	public static void StartTimer(int seconds)
-	{
-		if (seconds <= 0)
-		{
-			if (current != null)
-				Destroy(current.gameObject);
-			current = null;
-			return;
-		}
-		if (current == null)
-			new GameObject("TimerBonus").AddComponent<TimerBonus>();
-		current.timeLeft = seconds;
-	}
-
-	/// <summary>
-	/// The time left as HH:MM:SS, whole seconds rounded up; 00:00:00 when no timer runs.
-	/// </summary>
-	public static string GetTimerStr()
-	{
-		int seconds = current == null ? 0 : Mathf.CeilToInt(current.timeLeft);
-		return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
-	}
-
-	void Update()
-	{
-		timeLeft -= Time.deltaTime;
-		if (timeLeft <= 0f)
-		{
-			current = null;
-			Destroy(gameObject);
-			EventAggregator.CallEvent(ESlotEvent.SlotEventBonusTimerFinished, null);
-		}
+		get { return ESlotEvent.SlotEventBonusTimerFinished; }
 	}
 }

@@ -130,15 +130,17 @@ public class UISpinButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counted before SlotGame fills the queue, so the last auto spin chains no further spin.
+	/// Stopped reels end the stop offer; the button waits for SlotEventCanSpin. Counted before
+	/// SlotGame fills the queue, so the last auto spin chains no further spin.
 	/// </summary>
 	private void OnAllReelsStop(EventMessage mes)
 	{
+		canStop = false;
 		if (IsAutoMode)
 		{
 			autoSpins--;
-			Refresh();
 		}
+		SetLocked(true);
 	}
 
 	private void SetLocked(bool value)

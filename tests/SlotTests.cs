@@ -1,0 +1,226 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SlotTests : GameTest
+{
+	/// <summary>From the lobby into machine 1 as the player goes: click, load the bundle, wait for the game.</summary>
+	protected void ToSlot(params string[] dataDirs)
+	{
+		ToLobby(dataDirs);
+		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
+		Dialog<LoadGameDialog>().OnLoadClick();
+		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
+	}
+
+	static int[] Rows(int reel)
+	{
+		// Row 0 is the top visible one; one spare symbol sits above the rows.
+		return SlotGame.current.reels[reel].symbols.OrderByDescending(s => s.transform.localPosition.y)
+			.Skip(1).Take(3).Select(s => s.symbol.id).ToArray();
+	}
+
+	[Fact]
+	public void TheMachineLoadsItsPackReelsAndSpinModesThroughStartGame()
+	{
+		ToSlot();
+		SlotGame game = SlotGame.current;
+		Assert.Equal("slot", Application.loadedLevelName);
+		Assert.Contains("games/start_game", Paths);
+		Assert.DoesNotContain("games/state", Paths);
+		Assert.Equal(1, game.resourcesPack.game_id);
+		// Reel 1's strip 2..9,0,1 is reversed and starts at position 2: from the bottom up 8, 7, 6, 5, 4.
+		Assert.Equal(new[] { 8, 7, 6, 5, 4 }, game.reels[1].symbols.Select(s => s.symbol.id));
+		Assert.Equal(1f, SlotGame.CurrentSpinMode.spinDuration);
+		Assert.Equal(new[] { 0 }, SlotGame.CurrentAnticipation.anticipationSymbols);
+		Assert.Equal(1f, game.bet);
+		Assert.Equal(20, game.lines);
+		Assert.Equal("20", SlotLineController.current.linesCountText.text);
+		Assert.True(UISpinButton.current.button.isEnabled);
+	}
+
+	static void ClickSpin()
+	{
+		UISpinButton.current.gameObject.SendMessage("OnClick");
+	}
+
+	[Fact]
+	public void ASpinLandsOnTheRepliedSymbolsShowsTheWinAndLoopsItsCombinations()
+	{
+		ToSlot("slot_win");
+		int shown = 0;
+		EventAggregator.AddListener(ESlotEvent.SlotEventShowWinCombination, m => shown++);
+		ClickSpin();
+		Assert.False(UISpinButton.current.button.isEnabled);
+		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled));
+		// The stop button: a second click stops the reels before the mode's spin duration.
+		ClickSpin();
+		bool stopped = false;
+		EventAggregator.AddListener(ESlotEvent.SlotEventAllReelsStop, m => stopped = true);
+		Assert.True(EngineHost.RunUntil(() => stopped, 1f));
+		Assert.True(EngineHost.RunUntil(() => shown > 0, 3f));
+		Assert.Contains("\"lines\":20", server.Requests.Last(r => r.Path == "games/spin").Body);
+		Assert.Equal(new[] { 1, 2, 3 }, Rows(0));
+		Assert.Equal(new[] { 1, 4, 2 }, Rows(2));
+		Assert.Equal(new[] { 6, 7, 2 }, Rows(4));
+		Assert.Equal("50", DoubleButtonControl.current.winControl.winCountText.text);
+		Assert.Equal(5030, Player.current.money1);
+		EngineHost.RunFor(8f);
+		Assert.True(shown >= 4);
+		Assert.True(EventAggregator.current.queueIsRuning);
+		// The next spin ends the loop.
+		ClickSpin();
+		Assert.False(EventAggregator.current.queueIsRuning);
+		Assert.Equal("", DoubleButtonControl.current.winControl.winCountText.text);
+	}
+
+	static void Click(string control, string button)
+	{
+		Object.FindObjectsOfType<MonoBehaviour>().First(c => c.name == control).GetComponentsInChildren<UIButton>()
+			.Single(b => b.name == button).gameObject.SendMessage("OnClick");
+	}
+
+	static UISymbol Symbol(int reel, int row)
+	{
+		return SlotGame.current.reels[reel].symbols.OrderByDescending(s => s.transform.localPosition.y).ElementAt(row + 1);
+	}
+
+	/// <summary>An active symbol draws above the normal ones.</summary>
+	static bool Active(UISymbol symbol)
+	{
+		return symbol.GetComponentInChildren<SpriteRenderer>().sortingOrder == -2;
+	}
+
+	[Fact]
+	public void BetAndLineStepsWrapAndTheShownLinesFollow()
+	{
+		ToSlot();
+		SlotGame game = SlotGame.current;
+		Click("BetControl", "Plus");
+		Assert.Equal(2f, game.bet);
+		Assert.Equal("2", Object.FindObjectsOfType<BetControl>()[0].betCountText.text);
+		Click("BetControl", "Minus");
+		Click("BetControl", "Minus");
+		Assert.Equal(10f, game.bet);
+		Click("LinesControl", "Plus");
+		Assert.Equal(1, game.lines);
+		Assert.Equal("1", SlotLineController.current.linesCountText.text);
+		Assert.Equal(1, SlotLineController.current.lines.Count(l => l.gameObject.activeSelf));
+		Click("LinesControl", "Minus");
+		Assert.Equal(20, game.lines);
+		Assert.True(SlotLineController.current.lines.All(l => l.gameObject.activeSelf));
+		EngineHost.RunFor(1.1f);
+		Assert.True(SlotLineController.current.lines.All(l => !l.gameObject.activeSelf));
+		Click("LinesControl", "Plus");
+		Click("BetControl", "MaxBet");
+		Assert.Equal(200f, game.maxBet);
+	}
+
+	[Fact]
+	public void TooFewCoinsOpenMoneyFinishDialogAndNoSpinIsSent()
+	{
+		ToSlot();
+		Player.current.money1 = 19;
+		ClickSpin();
+		EngineHost.RunFor(1f);
+		Assert.NotNull(Dialog<MoneyFinishDialog>());
+		Assert.DoesNotContain("games/spin", Paths);
+		Assert.True(UISpinButton.current.button.isEnabled);
+	}
+
+	[Fact]
+	public void AutospinChainsSpinsUntilTheCoinsRunOut()
+	{
+		ToSlot("slot_autospin");
+		Click("ScreenSlot", "AutoSpinButton");
+		Click("AutoSpinSelector", "10");
+		Assert.Equal("10", UISpinButton.current.autoSpinCount.text);
+		Assert.True(EngineHost.RunUntil(() => Dialog<MoneyFinishDialog>() != null, 20f));
+		Assert.Equal(3, Paths.Count(p => p == "games/spin"));
+		Assert.False(UISpinButton.current.IsAutoMode);
+		Assert.Equal("", UISpinButton.current.autoSpinCount.text);
+		Assert.True(UISpinButton.current.button.isEnabled);
+	}
+
+	[Fact]
+	public void FreeSpinsCountDownChainedSpinsAndFinish()
+	{
+		ToSlot("slot_freespins");
+		int finished = 0;
+		EventAggregator.AddListener(ESlotEvent.SlotEventFinishFreeSpins, m => finished++);
+		ClickSpin();
+		FreeSpinsControl control = Object.FindObjectsOfType<FreeSpinsControl>()[0];
+		Assert.True(EngineHost.RunUntil(() => control.freeSpinsCount.text == "2", 10f));
+		Assert.True(EngineHost.RunUntil(() => finished == 1, 20f));
+		Assert.Equal(3, Paths.Count(p => p == "games/spin"));
+		Assert.Equal("0", control.freeSpinsCount.text);
+		Assert.Equal(0, SlotGame.current.free_spins);
+		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 3f));
+	}
+
+	[Fact]
+	public void BigAndMegaWinDialogsCloseThemselvesAndTheQueueGoesOn()
+	{
+		ToSlot("slot_bigwin");
+		int shown = 0;
+		EventAggregator.AddListener(ESlotEvent.SlotEventShowWinCombination, m => shown++);
+		ClickSpin();
+		Assert.True(EngineHost.RunUntil(() => Dialog<BigWinDialog>() != null, 10f));
+		Assert.Null(Dialog<MegaWinDialog>());
+		Assert.True(EngineHost.RunUntil(() => Dialog<MegaWinDialog>() != null, 6f));
+		Assert.Null(Dialog<BigWinDialog>());
+		Assert.Equal(0, shown);
+		Assert.True(EngineHost.RunUntil(() => shown > 0, 6f));
+		Assert.Null(Dialog<MegaWinDialog>());
+	}
+
+	[Fact]
+	public void LevelUpCollectsFetchesTheConfigAgainAndHidesTheShareToggleWithoutSignIn()
+	{
+		ToSlot("slot_levelup");
+		ClickSpin();
+		Assert.True(EngineHost.RunUntil(() => Dialog<LevelUpDialog>() != null, 10f));
+		LevelUpDialog dialog = Dialog<LevelUpDialog>();
+		Assert.Equal("4", dialog.levelText.text);
+		Assert.False(dialog.toggleSocial.gameObject.activeSelf);
+		EngineHost.RunFor(1f);
+		Assert.Contains("games/config", Paths);
+		dialog.OnCollectClick();
+		Assert.True(EngineHost.RunUntil(() => Dialog<LevelUpDialog>() == null, 2f));
+		Assert.Contains("bonus/levelup_collect", Paths);
+		Assert.Equal(6000, Player.current.money1);
+		Assert.Equal(4, Player.current.level);
+		// The new config adds a 25-line step.
+		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 5f));
+		Click("LinesControl", "Plus");
+		Assert.Equal(25, SlotGame.current.lines);
+	}
+
+	[Fact]
+	public void ReelCommandsLockShiftHighlightAndAnticipate()
+	{
+		ToSlot("slot_reels");
+		int anticipation = 0;
+		EventAggregator.AddListener(ESlotEvent.AnticipationBegin, m => anticipation++);
+		ClickSpin();
+		Assert.True(EngineHost.RunUntil(() => Active(Symbol(2, 1)), 10f));
+		// Scatters on reels 0 and 1 slow the later reels.
+		Assert.True(anticipation > 0);
+		Assert.Equal(0f, SlotGame.current.reels[1].stopScenario.addTimeRotation);
+		Assert.Equal(1f, SlotGame.current.reels[4].stopScenario.addTimeRotation);
+		Assert.True(Active(Symbol(3, 2)));
+		Assert.True(Active(Symbol(1, 1)));
+		Assert.False(Active(Symbol(1, 0)));
+		Assert.True(Active(Symbol(0, 2)));
+		// Reel 4 shifted its three new symbols in from the bottom.
+		Assert.Equal(new[] { 6, 5, 4 }, Rows(4));
+		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 6f));
+		Assert.False(Active(Symbol(2, 1)));
+		ClickSpin();
+		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 6f));
+		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled && Rows(1)[0] == 1, 6f));
+		// The locked reel kept its symbols and their animation.
+		Assert.Equal(new[] { 0, 2, 3 }, Rows(0));
+		Assert.True(Active(Symbol(0, 0)));
+	}
+}
