@@ -1,5 +1,5 @@
-// The parts the lobby opens, as Unity's editor holds them: the museum scene, the background music
-// of the boot scene and the insides of the dialog prefabs (map, other games, menu, settings, payouts).
+// The parts the lobby opens, as Unity's editor holds them: the museum scene and the insides of
+// the dialog prefabs (map, other games, menu, settings, payouts).
 using System.Linq;
 using UnityEngine;
 
@@ -7,25 +7,12 @@ public static partial class Scenes
 {
 	static partial void RegisterLobbyParts()
 	{
-		EngineHost.RegisterScene("boot", () => { Boot(); Music(); });
 		EngineHost.RegisterScene("museum", Museum);
 		dialogBuilders[typeof(MapDialog)] = Map;
 		dialogBuilders[typeof(OtherGamesDialog)] = OtherGames;
 		dialogBuilders[typeof(MenuDialog)] = go => Child(go.GetComponent<MenuDialog>().buttonLogout.gameObject, "Label").AddComponent<UILabel>();
 		dialogBuilders[typeof(SettingsDialog)] = Settings;
 		dialogBuilders[typeof(PayoutsDialog)] = Payouts;
-	}
-
-	/// <summary>The lobby's music: it plays in the lobby and the museum and fades out elsewhere.</summary>
-	static void Music()
-	{
-		Root("SoundBackground", go =>
-		{
-			AudioSource audio = go.AddComponent<AudioSource>();
-			audio.clip = AudioClip.Create("lobby_music", 44100 * 60, 1, 44100, false);
-			audio.loop = true;
-			go.AddComponent<SoundBackground>().levelsForPlay.AddRange(new[] { "lobby", "museum" });
-		});
 	}
 
 	/// <summary>The museum: a list of the 15 games and two expositions that take turns.</summary>

@@ -124,6 +124,14 @@ public static partial class Scenes
 			t.anim = Add<SpriteAnimation>(t.childLocker.gameObject);
 			t.anim.frames = new[] { BlankSprite("loading0"), BlankSprite("loading1") };
 		});
+		// The lobby's music: it plays in the lobby and the museum and fades out elsewhere.
+		Root("SoundBackground", go =>
+		{
+			AudioSource audio = go.AddComponent<AudioSource>();
+			audio.clip = AudioClip.Create("lobby_music", 44100 * 60, 1, 44100, false);
+			audio.loop = true;
+			go.AddComponent<SoundBackground>().levelsForPlay.AddRange(new[] { "lobby", "museum" });
+		});
 	}
 
 	/// <summary>The lobby: the ring of machines, the bonus buttons and the wheel.</summary>

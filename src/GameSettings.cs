@@ -53,6 +53,7 @@ public class GameSettings {
 		set {
 			PlayerPrefs.SetString("GAME_LANGUAGE", value);
 			PlayerPrefs.Save();
+			Localization.language = value;
 		}
 	}
 }

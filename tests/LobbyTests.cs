@@ -288,7 +288,7 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
-	public void SettingsSwitchMusicAndSoundAndTheLanguageIsKeptForTheNextStart()
+	public void SettingsSwitchMusicAndSoundAndSetTheLanguageKeptForTheNextStart()
 	{
 		ToLobby();
 		AudioSource music = Object.FindObjectsOfType<SoundBackground>().Single().GetComponent<AudioSource>();
@@ -304,6 +304,8 @@ public class LobbyTests : GameTest
 		Assert.Null(GameSound.PlayFX(AudioClip.Create("click", 4410, 1, 44100, false)));
 		settings.languageList.value = "Deutsch";
 		Assert.Equal("Deutsch", settings.labelLanguage.text);
+		Assert.Equal("Deutsch", Localization.language);
+		Localization.language = "English";
 
 		string prefs = EngineHost.PlayerPrefsPath;
 		server.Dispose();

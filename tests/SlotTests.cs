@@ -217,7 +217,6 @@ public class SlotTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 6f));
 		Assert.False(Active(Symbol(2, 1)));
 		ClickSpin();
-		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 6f));
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled && Rows(1)[0] == 1, 6f));
 		// The locked reel kept its symbols and their animation.
 		Assert.Equal(new[] { 0, 2, 3 }, Rows(0));
