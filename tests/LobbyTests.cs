@@ -153,8 +153,8 @@ public class LobbyTests : GameTest
 		LobbyScreen.current.OnMapClick();
 		MapDialog map = Dialog<MapDialog>();
 		Assert.Equal(new[] { 1, 2, 3, 4 }, map.mapObjects.Where(o => o.gameIcon.enabled).Select(o => o.id));
-		// The player's last opened game is map index 1: one segment of 49 quads.
-		Assert.Equal(49, Quads(map.ui_line));
+		// The last game opened to the player (game 4) is map index 3: three segments of 49 quads.
+		Assert.Equal(3 * 49, Quads(map.ui_line));
 		Assert.False(LobbyScreen.current.currentRoot.gameObject.activeSelf);
 
 		map.buttonLobby.gameObject.SendMessage("OnClick");
