@@ -18,9 +18,11 @@ public class SlotPartsTests : GameTest
 		UISpinButton.current.gameObject.SendMessage("OnClick");
 	}
 
+	/// <summary>The button spins again (not a stop offer while the reels run) and the queue has played.</summary>
 	static bool SpinDone()
 	{
-		return UISpinButton.current.button.isEnabled && !UISpinButton.current.locked;
+		UISpinButton b = UISpinButton.current;
+		return !b.locked && b.icon.sprite2D == b.spinSprite && !EventAggregator.current.queueIsRuning;
 	}
 
 	static void Click(Component parent, string button)
@@ -145,6 +147,20 @@ public class SlotPartsTests : GameTest
 		Assert.True(music == null);
 		GameSettings.MusicEnable = true;
 		Assert.NotNull(Playing("backgroundNormal"));
+	}
+
+	[Fact]
+	public void TheFreeSpinsTrackPlaysFromTheStartToTheFinishOfFreeSpins()
+	{
+		ToSlot("slotparts_freespins");
+		Spin();
+		Assert.True(EngineHost.RunUntil(() => Playing("backgroundFreeSpins") != null, 10f));
+		EngineHost.RunFor(0.5f);
+		Assert.Null(Playing("backgroundNormal"));
+		Assert.True(EngineHost.RunUntil(() => Playing("backgroundNormal") != null, 20f));
+		Assert.Equal(2, Paths.Count(p => p == "games/spin"));
+		EngineHost.RunFor(1f);
+		Assert.Null(Playing("backgroundFreeSpins"));
 	}
 
 	[Fact]
