@@ -22,8 +22,8 @@ public static partial class Scenes
 		pack.game_id = gameId;
 		pack.game_name = "game" + gameId;
 		pack.background = BlankSprite("background");
-		// 0 scatter (free spins), 1 to 7 plain, 8 wild, 9 bonus.
-		pack.symbols = Enumerable.Range(0, 10).Select(id => new SymbolInfo
+		// 0 scatter (free spins), 1 to 7 plain, 8 wild, 9 bonus, 10 to 12 plain (the match-three desk draws 1 to 5 and 12).
+		pack.symbols = Enumerable.Range(0, 13).Select(id => new SymbolInfo
 		{
 			id = id,
 			normalSprite = BlankSprite("symbol" + id),

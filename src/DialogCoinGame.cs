@@ -262,12 +262,12 @@ public class DialogCoinGame : DialogBase
     }
 
     /// <summary>
-    /// Retry cost is ceil(winSum * 28 / 1000 / 3), at least 1; e.g. winSum 500 gives ceil(14 / 3) =
+    /// Retry cost is ceil(round 2 total * 28 / 1000 / 3), at least 1; e.g. a total of 500 gives ceil(14 / 3) =
     /// 5.
     /// </summary>
     private void OnLoose()
     {
-        float val = winSum*28f;
+        float val = m_winSum2Stage*28f;
         costForPlayAgain = Mathf.Max(1, Mathf.CeilToInt((val/10000f*10)/3));
         // Retry is offered only when the player can afford it.
         againButton.isEnabled = Player.current.money2 >= costForPlayAgain;

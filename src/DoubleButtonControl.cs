@@ -63,6 +63,7 @@ public class DoubleButtonControl : MonoBehaviour
         hits = currentMes.jsonBonusGameData.ToArray<int>("double_bonus");
 			
         currentHit = 0;
+        lastWin = 0;
         // hits holds one preset result per press, 1 meaning a win; with fewer than two entries no
         // game is offered.
         maxHit = hits.Length - 1;
@@ -138,7 +139,7 @@ public class DoubleButtonControl : MonoBehaviour
 		EventAggregator.CallEvent(ESlotEvent.SlotEventDoubleWin, null);
 		float currentWin = winControl.lastWin;
 		winControl.OnWinEvent(currentWin * 2);
-		lastWin = currentWin * 2;
+		lastWin += currentWin;
 		
 		// Adds the current win again, taking the balance from win to twice win; e.g. a win of 50
 		// adds 50 more.

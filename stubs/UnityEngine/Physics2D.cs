@@ -30,7 +30,23 @@ namespace UnityEngine
             if (c is Collider2D col) colliders.Add(col);
         }
 
+        /// <summary>A fast body moves in sub-steps no longer than its smallest collider's half size, so it
+        /// does not pass through a collider between two frames.</summary>
         internal static void Simulate(float dt)
+        {
+            int steps = 1;
+            foreach (Rigidbody2D rb in bodies)
+                if (!rb.destroyed && !rb.isKinematic)
+                    foreach (Collider2D c in rb.GetComponents<Collider2D>())
+                    {
+                        Shape(c, out _, out Vector2 half, out _);
+                        float reach = Math.Min(half.x, half.y);
+                        if (reach > 0) steps = Math.Max(steps, (int)Math.Min(100, Math.Ceiling((rb.velocity + gravity * dt).magnitude * dt / reach)));
+                    }
+            for (int i = 0; i < steps; i++) Step(dt / steps);
+        }
+
+        static void Step(float dt)
         {
             bodies.RemoveAll(b => b.destroyed);
             colliders.RemoveAll(c => c.destroyed);

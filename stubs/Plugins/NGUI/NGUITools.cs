@@ -70,15 +70,25 @@ public class BetterList<T>
 	public void Clear() { size = 0; }
 }
 
-/// <summary>A call wired in the editor: a target behaviour and the name of a parameterless method, or a
-/// plain callback.</summary>
+/// <summary>A call wired in the editor: a target behaviour and the name of a method (given its
+/// parameters' objects, or none), or a plain callback.</summary>
 [Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
+	/// <summary>An argument the editor gives the method: an object.</summary>
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public Parameter() { }
+		public Parameter(UnityEngine.Object obj) { this.obj = obj; }
+	}
+
 	public MonoBehaviour target;
 	public string methodName;
+	public Parameter[] parameters;
 	Callback mCallback;
 
 	public EventDelegate() { }
@@ -89,11 +99,13 @@ public class EventDelegate
 	{
 		if (mCallback != null) { mCallback(); return true; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
+		object[] args = parameters == null ? null : Array.ConvertAll(parameters, p => (object)p.obj);
+		Type[] types = args == null ? Type.EmptyTypes : Array.ConvertAll(args, a => a.GetType());
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
 			MethodInfo mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public |
-				BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-			if (mi != null) { mi.Invoke(target, null); return true; }
+				BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, types, null);
+			if (mi != null) { mi.Invoke(target, args); return true; }
 		}
 		return false;
 	}
