@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,40 @@ public class StartTests : GameTest
 		Assert.True(EngineHost.RunUntil(LobbyShown));
 		Assert.Equal(2, Paths.Count(p => p == "games/list"));
 		Assert.Equal(5, Game.current.gameList.Count);
+	}
+
+	[Fact]
+	public void ATransportErrorOpensErrorDialogWithTheErrorAndSkipsTheCallback()
+	{
+		ToLobby();
+		bool called = false;
+		GameServer.current.Request("no/such/path", req => called = true);
+		Assert.True(EngineHost.RunUntil(() => Dialog<ErrorDialog>() != null, 5f));
+		Assert.StartsWith("404", Dialog<ErrorDialog>().descrText.text);
+		Assert.False(called);
+	}
+
+	[Fact]
+	public void JsonReadsOptionalKeysAsEmptyAndServerValuesLeniently()
+	{
+		JSON json = new JSON("{\"n\": \"5\", \"f\": 2.5, \"b\": 1, \"s\": \"true\", \"pos\": [[1, 2], [3]], \"o\": {\"k\": [1.5]}}");
+		Assert.Equal(5, json.ToInt("n"));
+		Assert.Equal(2.5f, json.ToFloat("f"));
+		Assert.True(json.ToBoolean("b"));
+		Assert.True(json.ToBoolean("s"));
+		Assert.Equal(new[] { 3 }, json.ToArray<int[]>("pos")[1]);
+		Assert.Equal(new[] { 1.5f }, json.ToJSON("o").ToArray<float>("k"));
+		Assert.Equal(0, json.ToInt("missing"));
+		Assert.Equal("", json.ToString("missing"));
+		Assert.False(json.ToBoolean("missing"));
+		Assert.Empty(json.ToJSON("missing").fields);
+		Assert.Empty(json.ToArray<JSON>("missing"));
+		Assert.Empty(new JSON("<html>502</html>").fields);
+
+		json.fields.Add("added", new Dictionary<string, object> { { "list", new[] { 1, 2 } } });
+		JSON again = new JSON(json.serialized);
+		Assert.Equal(new[] { 1, 2 }, again.ToJSON("added").ToArray<int>("list"));
+		Assert.Equal("5", again.ToString("n"));
 	}
 
 	[Fact]
