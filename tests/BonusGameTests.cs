@@ -7,10 +7,7 @@ public class BonusGameTests : GameTest
 	/// <summary>Into machine 1 and one spin, whose reply starts the bonus game.</summary>
 	void Spin(params string[] dataDirs)
 	{
-		ToLobby(dataDirs);
-		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
-		Dialog<LoadGameDialog>().OnLoadClick();
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
+		ToSlot(dataDirs);
 		UISpinButton.current.gameObject.SendMessage("OnClick");
 	}
 

@@ -39,6 +39,15 @@ public abstract class GameTest : IDisposable
 		Assert.True(EngineHost.RunUntil(LobbyShown));
 	}
 
+	/// <summary>From the lobby into machine 1 as the player goes: click, load the bundle, wait for the game.</summary>
+	protected void ToSlot(params string[] dataDirs)
+	{
+		ToLobby(dataDirs);
+		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
+		Dialog<LoadGameDialog>().OnLoadClick();
+		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
+	}
+
 	protected static bool LobbyShown()
 	{
 		return LobbyScreen.current != null && !Transition.isActive();

@@ -15,14 +15,6 @@ public class LobbyTests : GameTest
 		return LobbyGameSelector.instance.itemsList.Single(i => i.isOtherGames && i.other_games_id == id);
 	}
 
-	void ToSlot(params string[] dataDirs)
-	{
-		ToLobby(dataDirs);
-		Item(1).gameObject.SendMessage("OnClick");
-		Dialog<LoadGameDialog>().OnLoadClick();
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
-	}
-
 	static int Quads(UIBezierLine line)
 	{
 		BetterList<Vector3> verts = new BetterList<Vector3>();

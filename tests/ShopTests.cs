@@ -92,15 +92,6 @@ public class ShopTests : GameTest
 		Assert.Single(BannerView.OnScreen);
 	}
 
-	/// <summary>Into machine 1 as SlotTests goes: click it, load its bundle, wait for the game.</summary>
-	void ToSlot(string dataDir)
-	{
-		ToLobby(dataDir);
-		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
-		Dialog<LoadGameDialog>().OnLoadClick();
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
-	}
-
 	static void SpinAndLand()
 	{
 		UISpinButton.current.gameObject.SendMessage("OnClick");

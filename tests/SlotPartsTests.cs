@@ -4,15 +4,6 @@ using Xunit;
 
 public class SlotPartsTests : GameTest
 {
-	/// <summary>Into machine 1 as SlotTests goes: click it, load its bundle, wait for the game.</summary>
-	void ToSlot(string dataDir = null)
-	{
-		ToLobby(dataDir == null ? new string[0] : new[] { dataDir });
-		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
-		Dialog<LoadGameDialog>().OnLoadClick();
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
-	}
-
 	static void Spin()
 	{
 		UISpinButton.current.gameObject.SendMessage("OnClick");

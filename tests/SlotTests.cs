@@ -4,15 +4,6 @@ using Xunit;
 
 public class SlotTests : GameTest
 {
-	/// <summary>From the lobby into machine 1 as the player goes: click, load the bundle, wait for the game.</summary>
-	protected void ToSlot(params string[] dataDirs)
-	{
-		ToLobby(dataDirs);
-		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
-		Dialog<LoadGameDialog>().OnLoadClick();
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
-	}
-
 	static int[] Rows(int reel)
 	{
 		// Row 0 is the top visible one; one spare symbol sits above the rows.
