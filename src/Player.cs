@@ -81,41 +81,24 @@ public class Player
         if (json.fields.ContainsKey("last_opened_game")) p.lastOpenedGame = json.ToInt("last_opened_game");
 
         // The experience bar reads the thresholds, so they are set before the events below.
-        if (json.fields.ContainsKey("level"))
-        {
-            int old = p.level;
-            p.level = json.ToInt("level");
-            if (old != p.level && OnPlayerLevelChanged != null) OnPlayerLevelChanged(p.level);
-        }
-        if (json.fields.ContainsKey("experience_current"))
-        {
-            float old = p.experience_current;
-            p.experience_current = json.ToFloat("experience_current");
-            if (old != p.experience_current && OnPlayerExperienceChanged != null) OnPlayerExperienceChanged(old, p.experience_current);
-        }
-        if (json.fields.ContainsKey("active_boost"))
-        {
-            int old = p.active_boost;
-            p.active_boost = json.ToInt("active_boost");
-            if (old != p.active_boost && OnBoostChanged != null) OnBoostChanged(old, p.active_boost);
-        }
-        if (json.fields.ContainsKey("wild"))
-        {
-            int old = p.extraWild;
-            p.extraWild = json.ToInt("wild");
-            if (old != p.extraWild && OnExtraWildChange != null) OnExtraWildChange(p.extraWild);
-        }
-        if (json.fields.ContainsKey("scatter"))
-        {
-            int old = p.extraScatter;
-            p.extraScatter = json.ToInt("scatter");
-            if (old != p.extraScatter && OnExtraScatterChange != null) OnExtraScatterChange(p.extraScatter);
-        }
-        if (json.fields.ContainsKey("bonus"))
-        {
-            int old = p.extraBonus;
-            p.extraBonus = json.ToInt("bonus");
-            if (old != p.extraBonus && OnExtraBonusChange != null) OnExtraBonusChange(p.extraBonus);
-        }
+        float oldExperience = p.experience_current;
+        int oldBoost = p.active_boost;
+        if (Changed(json, "level", ref p.level) && OnPlayerLevelChanged != null) OnPlayerLevelChanged(p.level);
+        if (json.fields.ContainsKey("experience_current")) p.experience_current = json.ToFloat("experience_current");
+        if (oldExperience != p.experience_current && OnPlayerExperienceChanged != null) OnPlayerExperienceChanged(oldExperience, p.experience_current);
+        if (Changed(json, "active_boost", ref p.active_boost) && OnBoostChanged != null) OnBoostChanged(oldBoost, p.active_boost);
+        if (Changed(json, "wild", ref p.extraWild) && OnExtraWildChange != null) OnExtraWildChange(p.extraWild);
+        if (Changed(json, "scatter", ref p.extraScatter) && OnExtraScatterChange != null) OnExtraScatterChange(p.extraScatter);
+        if (Changed(json, "bonus", ref p.extraBonus) && OnExtraBonusChange != null) OnExtraBonusChange(p.extraBonus);
+    }
+
+    // Takes the key's value when the block holds it; true when that changed the field.
+    static bool Changed(JSON json, string key, ref int field)
+    {
+        if (!json.fields.ContainsKey(key))
+            return false;
+        int old = field;
+        field = json.ToInt(key);
+        return old != field;
     }
 }
