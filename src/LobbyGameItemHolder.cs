@@ -18,19 +18,12 @@ public class LobbyGameItemHolder : MonoBehaviour
 	bool isVisible;
 
 	/// <summary>
-	/// Kept within -180..180, so the front is at 180 or -180.
+	/// Kept above -180 and up to 180, so the front is 180.
 	/// </summary>
 	public float currentAngle
 	{
 		get { return m_currentAngle; }
-		set
-		{
-			m_currentAngle = value;
-			while (m_currentAngle > 180f)
-				m_currentAngle -= 360f;
-			while (m_currentAngle < -180f)
-				m_currentAngle += 360f;
-		}
+		set { m_currentAngle = 180f - Mathf.Repeat(180f - value, 360f); }
 	}
 
 	public static LobbyGameItemHolder Create(Transform parent)
