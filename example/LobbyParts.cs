@@ -66,21 +66,17 @@ public static partial class Scenes
 	static void Settings(GameObject go)
 	{
 		SettingsDialog settings = go.GetComponent<SettingsDialog>();
-		settings.toggleVoices.onChange.Add(new EventDelegate(settings, "OnVoicesSet"));
 		settings.toggleFx.onChange.Add(new EventDelegate(settings, "OnFXSet"));
 		settings.toggleMusic.onChange.Add(new EventDelegate(settings, "OnMusicSet"));
 		settings.languageList.items.AddRange(new[] { "English", "Deutsch" });
 		settings.languageList.onChange.Add(new EventDelegate(settings, "OnLanguageChange"));
 	}
 
-	/// <summary>A row per symbol id of the packs (0 to 9).</summary>
+	/// <summary>A row per symbol id on the reels (0 to 9).</summary>
 	static void Payouts(GameObject go)
 	{
 		PayoutsDialog payouts = go.GetComponent<PayoutsDialog>();
 		for (int id = 0; id < 10; id++)
-		{
-			GameObject row = Child(go, "Symbol" + id);
-			payouts.items.Add(new PayoutsItem { id = id, image = row.AddComponent<UI2DSprite>(), text = Child(row, "Text").AddComponent<UILabel>() });
-		}
+			payouts.items.Add(new PayoutsItem { id = id, image = Child(go, "Symbol" + id).AddComponent<UI2DSprite>() });
 	}
 }

@@ -171,7 +171,6 @@ public static partial class Scenes
 	static LobbyGameItem LobbyItem(GameObject ring, LobbyGameSelector selector, string name)
 	{
 		LobbyGameItem item = Add<LobbyGameItem>(Child(ring, name));
-		item.gameObject.AddComponent<BoxCollider>();
 		selector.itemsList.Add(item);
 		return item;
 	}

@@ -1,5 +1,5 @@
-// The shop's and the ads' dialog prefabs: the shop row template and the labels the localized
-// texts sit on, as the editor holds them.
+// The shop's dialog prefabs (BuyDialog, MoneyFinishDialog): the shop row template and the labels
+// the localized texts sit on, as the editor holds them.
 using UnityEngine;
 
 public static partial class Scenes

@@ -16,11 +16,10 @@ public static partial class Scenes
 	}
 
 	/// <summary>Registers the bundle "game&lt;id&gt;" (the file bundles/game&lt;id&gt;.bundle names it) with its pack.</summary>
-	public static GameResourcesPack RegisterGameBundle(int gameId)
+	static void RegisterGameBundle(int gameId)
 	{
 		GameResourcesPack pack = new GameObject("GameResources" + gameId).AddComponent<GameResourcesPack>();
 		pack.game_id = gameId;
-		pack.game_name = "game" + gameId;
 		pack.background = BlankSprite("background");
 		// 0 scatter (free spins), 1 to 7 plain, 8 wild, 9 bonus, 10 to 12 plain (the match-three desk draws 1 to 5 and 12).
 		pack.symbols = Enumerable.Range(0, 13).Select(id => new SymbolInfo
@@ -41,7 +40,6 @@ public static partial class Scenes
 			pack.extraAnimations.Add(video);
 		}
 		EngineHost.RegisterAssetBundle("game" + gameId, pack.gameObject);
-		return pack;
 	}
 
 	/// <summary>The machine: reels in the middle, the controls around them.</summary>

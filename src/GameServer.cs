@@ -6,8 +6,8 @@ using System.Text;
 
 /// <summary>
 /// Sends requests to the game server at domain + path, the parameters posted as JSON together with
-/// the signed-in player's id. A transport error or an "error" field in the reply opens ErrorDialog
-/// instead of calling back; its Retry sends the same request again.
+/// the signed-in player's id (every caller asks for POST). A transport error or an "error" field in
+/// the reply opens ErrorDialog instead of calling back; its Retry sends the same request again.
 /// </summary>
 public class GameServer : MonoBehaviour
 {
@@ -35,7 +35,6 @@ public class GameServer : MonoBehaviour
     {
         RequestData rd = new RequestData();
         rd.path = path;
-        rd.method = method;
         rd.parameters = parameters;
         rd.callback = callback;
         StartCoroutine(Send(rd));
@@ -43,7 +42,7 @@ public class GameServer : MonoBehaviour
 
     public void OnRetry(RequestData rd)
     {
-        Request(rd.path, rd.method, rd.parameters, rd.callback);
+        Request(rd.path, "POST", rd.parameters, rd.callback);
     }
 
     IEnumerator Send(RequestData rd)
@@ -58,16 +57,8 @@ public class GameServer : MonoBehaviour
         if (Player.current.id != 0)
             body.fields["player_id"] = Player.current.id;
 
-        string url = domain + rd.path;
-        if (rd.method == "GET")
-        {
-            rd.www = new WWW(url);
-        }
-        else
-        {
-            var headers = new Dictionary<string, string> { { "Content-Type", "application/json" } };
-            rd.www = new WWW(url, Encoding.UTF8.GetBytes(body.serialized), headers);
-        }
+        var headers = new Dictionary<string, string> { { "Content-Type", "application/json" } };
+        rd.www = new WWW(domain + rd.path, Encoding.UTF8.GetBytes(body.serialized), headers);
         yield return rd.www;
 
         if (rd.www.error == null)

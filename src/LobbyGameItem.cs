@@ -47,13 +47,9 @@ public class LobbyGameItem : MonoBehaviour {
 		}
 		else
 		{
-			info.id = gInfo.id;
 			info.game_name = gInfo.name;
-			info.isBuildIn = gInfo.built_in;
-			info.bundleUrl = gInfo.bundle_url;
 			info.isUnlocked = gInfo.unlocked;
 			info.loadUrl = gInfo.loadUrl;
-			info.cacheUrl = gInfo.cacheUrl;
 			info.needToLoad = !gInfo.built_in && !GameCache.isCached(gInfo.loadUrl);
 			if (nameLabel != null)
 				nameLabel.text = gInfo.name;

@@ -17,11 +17,15 @@ public class Price {
 	/// </summary>
 	public System.Action OnRefresh;
 
+	public Price(JSON json) {
+		Read(json);
+	}
+
 	/// <summary>
 	/// Reads {"sku", "type" (an ECurrencyType name: coin, gem, wild, scatter, bonus), "count",
-	/// "bonus_percent", "total", "cost", "best_value", "most_popular"}. An unknown type stays none.
+	/// "bonus_percent", "total", "cost", "best_value", "most_popular"}. An unknown type gives none.
 	/// </summary>
-	public Price(JSON json) {
+	public void Read(JSON json) {
 		packetName = json.ToString("sku");
 		System.Enum.TryParse<ECurrencyType>(json.ToString("type"), out currencyType);
 		currencyCount = json.ToInt("count");

@@ -54,26 +54,16 @@ public class PriceManager : MonoBehaviour
 
     void OnGetPrices(RequestData req)
     {
-        if (!req.isSuccess)
-            return;
-
         foreach (JSON item in req.Result.ToArray<JSON>("list"))
         {
-            Price fresh = new Price(item);
-            Price price = prices.Find(p => p.packetName == fresh.packetName);
+            Price price = prices.Find(p => p.packetName == item.ToString("sku"));
             if (price == null)
             {
-                prices.Add(fresh);
+                prices.Add(new Price(item));
                 continue;
             }
 
-            price.currencyType = fresh.currencyType;
-            price.currencyCount = fresh.currencyCount;
-            price.bonusPercent = fresh.bonusPercent;
-            price.currencyTotal = fresh.currencyTotal;
-            price.currencyCost = fresh.currencyCost;
-            price.isBestValue = fresh.isBestValue;
-            price.isMostPopular = fresh.isMostPopular;
+            price.Read(item);
             if (price.OnRefresh != null)
                 price.OnRefresh();
         }

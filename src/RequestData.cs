@@ -4,12 +4,11 @@ using UnityEngine;
 
 /// <summary>
 /// One request to the game server and its reply. Result is the reply's JSON, empty when the reply
-/// is not JSON. GameServer.OnRetry sends path, method and parameters again to the same callback.
+/// is not JSON. GameServer.OnRetry sends path and parameters again to the same callback.
 /// </summary>
 public class RequestData
 {
     public string path;
-    public string method;
     public Dictionary<string, object> parameters;
     public Action<RequestData> callback;
 

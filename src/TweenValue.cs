@@ -9,15 +9,13 @@ public class TweenValue : UITweener
 {
 	public float from;
 	public float to;
-	public float value;
 
 	public Action<float> OnValueChange;
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = from + (to - from) * factor;
 		if (OnValueChange != null)
-			OnValueChange(value);
+			OnValueChange(from + (to - from) * factor);
 	}
 
 	public static TweenValue Begin(GameObject go, float duration, float from, float to)
@@ -25,8 +23,6 @@ public class TweenValue : UITweener
 		TweenValue comp = UITweener.Begin<TweenValue>(go, duration);
 		comp.from = from;
 		comp.to = to;
-		comp.value = from;
-		comp.OnValueChange = null;
 		return comp;
 	}
 

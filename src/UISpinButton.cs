@@ -16,11 +16,9 @@ public class UISpinButton : MonoBehaviour
 	[System.NonSerialized]
 	public bool locked = false;
 	private bool canStop = false;
+	// Spins left in auto mode, the running one included.
 	private int autoSpins = 0;
 
-	/// <summary>
-	/// Spins left in auto mode, the running one included.
-	/// </summary>
 	public bool IsAutoMode
 	{
 		get { return autoSpins > 0; }

@@ -4,29 +4,16 @@ using Xunit;
 
 public class BonusGameTests : GameTest
 {
-	/// <summary>Into machine 1 and one spin, whose reply starts the bonus game.</summary>
-	void Spin(params string[] dataDirs)
-	{
-		ToSlot(dataDirs);
-		UISpinButton.current.gameObject.SendMessage("OnClick");
-	}
-
 	string Choice()
 	{
 		return server.Requests.Last(r => r.Path == "games/bonus_choice").Body;
 	}
 
-	/// <summary>What NGUI's camera does on a visible, enabled button.</summary>
-	static void Click(UIButton button)
-	{
-		Assert.True(button.gameObject.activeInHierarchy && button.isEnabled);
-		button.gameObject.SendMessage("OnClick");
-	}
-
 	[Fact]
 	public void BoxesRevealThePickThenTheRestAndPostTheAwardNumber()
 	{
-		Spin("bonus_boxes");
+		ToSlot("bonus_boxes");
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<DialogBoxGame>() != null, 10f));
 		DialogBoxGame dialog = Dialog<DialogBoxGame>();
 		Click(dialog.boxes[2].GetComponent<UIButton>());
@@ -57,7 +44,8 @@ public class BonusGameTests : GameTest
 
 	DialogCoinGame StartCoins()
 	{
-		Spin("bonus_coins");
+		ToSlot("bonus_coins");
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<DialogCoinGame>() != null, 10f));
 		DialogCoinGame dialog = Dialog<DialogCoinGame>();
 		Click(dialog.startButton);
@@ -162,7 +150,8 @@ public class BonusGameTests : GameTest
 
 	Mach3Dialog StartMatch3()
 	{
-		Spin("bonus_match3");
+		ToSlot("bonus_match3");
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Mach3Dialog.current != null && UIMatchDesk.isGame && BoardFull(), 10f));
 		return Mach3Dialog.current;
 	}
@@ -219,7 +208,8 @@ public class BonusGameTests : GameTest
 	[Fact]
 	public void DoubleFlashesAWinDoublesAndALossTakesBackWhatDoublingAdded()
 	{
-		Spin("bonus_double");
+		ToSlot("bonus_double");
+		Spin();
 		DoubleButtonControl control = DoubleButtonControl.current;
 		Assert.True(EngineHost.RunUntil(() => control.collider.enabled, 10f));
 		Assert.Equal("Double", control.labelWin.text);
@@ -241,11 +231,12 @@ public class BonusGameTests : GameTest
 	[Fact]
 	public void ASpinClickEndsTheDoubleAndALaterGamesFirstLossTakesNothingBack()
 	{
-		Spin("bonus_double");
+		ToSlot("bonus_double");
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => DoubleButtonControl.current.collider.enabled, 10f));
 		PressDouble();
 		EngineHost.RunFor(1.1f);
-		UISpinButton.current.gameObject.SendMessage("OnClick");
+		Spin();
 		Assert.False(DoubleButtonControl.current.collider.enabled);
 		Assert.True(EngineHost.RunUntil(() => DoubleButtonControl.current.collider.enabled, 10f));
 		Assert.Contains("\"choice\":1", Choice());

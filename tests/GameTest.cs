@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
 		OnePF.OpenIAB.ResetStandIn();
 		com.amazon.device.iap.cpt.AmazonIapV2Impl.ResetStandIn();
 		AdColony.ResetStandIn();
+		AppsFlyer.Calls.Clear();
 		server = new StandInServer(new[] { StandInServer.DefaultDataDir }
 			.Concat(dataDirs.Select(d => Path.Combine(AppContext.BaseDirectory, "data", d))).ToArray());
 		server.Start();
@@ -45,12 +46,48 @@ public abstract class GameTest : IDisposable
 		ToLobby(dataDirs);
 		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
 		Dialog<LoadGameDialog>().OnLoadClick();
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
+		Assert.True(EngineHost.RunUntil(SlotShown));
 	}
 
 	protected static bool LobbyShown()
 	{
 		return LobbyScreen.current != null && !Transition.isActive();
+	}
+
+	protected static bool SlotShown()
+	{
+		return SlotGame.current != null && !Transition.isActive();
+	}
+
+	/// <summary>A click on the machine's spin button (a stop while the reels run).</summary>
+	protected static void Spin()
+	{
+		UISpinButton.current.gameObject.SendMessage("OnClick");
+	}
+
+	/// <summary>The button spins again (not a stop offer while the reels run) and the queue has played.</summary>
+	protected static bool SpinDone()
+	{
+		UISpinButton b = UISpinButton.current;
+		return !b.locked && b.icon.sprite2D == b.spinSprite && !EventAggregator.current.queueIsRuning;
+	}
+
+	/// <summary>What NGUI's camera does on a visible, enabled button.</summary>
+	protected static void Click(UIButton button)
+	{
+		Assert.True(button.gameObject.activeInHierarchy && button.isEnabled);
+		button.gameObject.SendMessage("OnClick");
+	}
+
+	protected static void Click(Component parent, string button)
+	{
+		Click(parent.GetComponentsInChildren<UIButton>(true).Single(b => b.name == button));
+	}
+
+	/// <summary>The machine's sound source playing the clip of that name, or null.</summary>
+	protected static AudioSource Playing(string clip)
+	{
+		return UnityEngine.Object.FindObjectsOfType<GameSound>().Select(s => s.GetComponent<AudioSource>()).FirstOrDefault(a => a.clip.name == clip && a.isPlaying);
 	}
 
 	protected List<string> Paths

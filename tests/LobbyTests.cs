@@ -35,7 +35,7 @@ public class LobbyTests : GameTest
 		Assert.Equal("Loading Ancient Egypt...", dialog.text.text);
 		dialog.OnLoadClick();
 		Assert.Same(LobbyScreen.current.progressSprite, item.GetComponentsInChildren<UI2DSprite>().Single(s => s.name == "Progress").sprite2D);
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
+		Assert.True(EngineHost.RunUntil(SlotShown));
 
 		Assert.Equal("slot", Application.loadedLevelName);
 		Assert.Same(Game.current.gameList[0], Game.current.currentGame);
@@ -60,7 +60,7 @@ public class LobbyTests : GameTest
 		Dialog<LoadGameDialog>().OnBackPress();
 
 		Item(2).gameObject.SendMessage("OnClick");
-		Assert.True(EngineHost.RunUntil(() => SlotGame.current != null && !Transition.isActive()));
+		Assert.True(EngineHost.RunUntil(SlotShown));
 		Assert.Equal(2, Game.current.currentGame.id);
 		Assert.DoesNotContain("bundles/game2.bundle", Paths);
 	}
@@ -76,7 +76,7 @@ public class LobbyTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => button.isEnabled, 6f));
 		Assert.Equal("Collect!", bonus.bonusText.text);
 
-		bonus.gameObject.SendMessage("OnClick");
+		Click(button);
 		Assert.True(EngineHost.RunUntil(() => Dialog<GotBonusDialog>() != null));
 		Assert.Equal("You got 250 coins!", Dialog<GotBonusDialog>().textLabel.text);
 		Assert.Equal(5250, Player.current.money1);
@@ -116,8 +116,7 @@ public class LobbyTests : GameTest
 	{
 		ToLobby();
 		UIButton button = LobbyScreen.current.buttonFreeCoins;
-		Assert.True(button.isEnabled);
-		button.gameObject.SendMessage("OnClick");
+		Click(button);
 		Assert.True(EngineHost.RunUntil(() => Dialog<EarnedVideoRewardDialog>() != null));
 		Assert.Equal(new[] { "adcolony-zone-vid" }, AdColony.Played);
 		Assert.Equal("You earned 100 coins for watching the video!", Dialog<EarnedVideoRewardDialog>().rewardLabel.text);
@@ -149,7 +148,7 @@ public class LobbyTests : GameTest
 		Assert.Equal(3 * 49, Quads(map.ui_line));
 		Assert.False(LobbyScreen.current.currentRoot.gameObject.activeSelf);
 
-		map.buttonLobby.gameObject.SendMessage("OnClick");
+		Click(map.buttonLobby);
 		EngineHost.RunFor(1f);
 		Assert.Null(Dialog<MapDialog>());
 		Assert.True(LobbyScreen.current.currentRoot.gameObject.activeSelf);
@@ -159,7 +158,7 @@ public class LobbyTests : GameTest
 	public void ANewGameFromASpinWalksTheMapLineAndEndsInUnlockNewSlot()
 	{
 		ToSlot("lobby_new_game");
-		UISpinButton.current.gameObject.SendMessage("OnClick");
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<MapDialog>() != null, 10f));
 		MapDialog map = Dialog<MapDialog>();
 		Assert.False(map.buttonLobby.gameObject.activeSelf);

@@ -92,22 +92,11 @@ public class ShopTests : GameTest
 		Assert.Single(BannerView.OnScreen);
 	}
 
-	static void SpinAndLand()
-	{
-		UISpinButton.current.gameObject.SendMessage("OnClick");
-		Assert.True(EngineHost.RunUntil(() => EventAggregator.current.queueIsRuning, 5f));
-	}
-
-	static bool QueueDone()
-	{
-		return !EventAggregator.current.queueIsRuning;
-	}
-
 	[Fact]
 	public void P3_TheExtraShopShowsCountsAndFirstPricesAndBuysAWild()
 	{
 		ToSlot("shop_extra");
-		GameObject.FindObjectsOfType<UIButton>().Single(b => b.name == "AddButton").gameObject.SendMessage("OnClick");
+		Click(Object.FindObjectsOfType<ExtraSymbolsControl>().Single(), "AddButton");
 		ExtraShopDialog shop = Dialog<ExtraShopDialog>();
 		Assert.Equal(new[] { "2", "1", "0" }, new[] { shop.scatterCountText.text, shop.wildCountText.text, shop.bonusCountText.text });
 		Assert.Equal("$0.99", shop.wildCostText.text);
@@ -121,14 +110,14 @@ public class ShopTests : GameTest
 	public void P5_APromotionInASpinShowsTheShopAndTheSpinGoesOnWhenItCloses()
 	{
 		ToSlot("shop_promotion");
-		SpinAndLand();
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<BuyDialog>() != null, 5f));
 		BuyDialog shop = Dialog<BuyDialog>();
 		Assert.Equal("Buy gems", shop.headerTextLocale.GetComponent<UILabel>().text);
 		EngineHost.RunFor(2f);
 		Assert.True(EventAggregator.current.queueIsPaused);
 		shop.OnCloseClick();
-		Assert.True(EngineHost.RunUntil(QueueDone, 5f));
+		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
 	}
 
 	[Fact]
@@ -136,13 +125,13 @@ public class ShopTests : GameTest
 	{
 		ToSlot("shop_ads");
 		int shown = InterstitialAd.ShownCount;
-		SpinAndLand();
-		Assert.True(EngineHost.RunUntil(QueueDone, 5f));
+		Spin();
+		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
 		Assert.Equal(shown + 1, InterstitialAd.ShownCount);
 		Assert.Null(Dialog<SeldatraInterstitialDialog>());
 
-		SpinAndLand();
-		Assert.True(EngineHost.RunUntil(QueueDone, 5f));
+		Spin();
+		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
 		Assert.Equal(new[] { "adcolony-zone-int" }, AdColony.Played);
 	}
 
@@ -151,7 +140,7 @@ public class ShopTests : GameTest
 	{
 		ToSlot("shop_ads");
 		Game.current.AdMobInterstitialID = "";
-		SpinAndLand();
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<SeldatraInterstitialDialog>() != null, 5f));
 		SeldatraInterstitialDialog ad = Dialog<SeldatraInterstitialDialog>();
 		Assert.True(EngineHost.RunUntil(() => ad.interstitial_texture.mainTexture != null, 5f));
@@ -160,6 +149,6 @@ public class ShopTests : GameTest
 		Assert.True(EventAggregator.current.queueIsPaused);
 		ad.OnClickDelegate();
 		Assert.Equal(new[] { "market://details?id=com.example.mahjong" }, EngineHost.OpenedUrls);
-		Assert.True(EngineHost.RunUntil(QueueDone, 5f));
+		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
 	}
 }

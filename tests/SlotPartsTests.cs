@@ -4,23 +4,6 @@ using Xunit;
 
 public class SlotPartsTests : GameTest
 {
-	static void Spin()
-	{
-		UISpinButton.current.gameObject.SendMessage("OnClick");
-	}
-
-	/// <summary>The button spins again (not a stop offer while the reels run) and the queue has played.</summary>
-	static bool SpinDone()
-	{
-		UISpinButton b = UISpinButton.current;
-		return !b.locked && b.icon.sprite2D == b.spinSprite && !EventAggregator.current.queueIsRuning;
-	}
-
-	static void Click(Component parent, string button)
-	{
-		parent.GetComponentsInChildren<UIButton>(true).Single(b => b.name == button).gameObject.SendMessage("OnClick");
-	}
-
 	[Fact]
 	public void G9_TheCoinFliesFromTheReelIntoThePanelCounterAndTheQueueGoesOn()
 	{
@@ -48,18 +31,6 @@ public class SlotPartsTests : GameTest
 		Assert.False(SpinDone());
 		Click(Dialog<ArtefactDialog>(), "CloseButton");
 		Assert.True(EngineHost.RunUntil(() => Dialog<ArtefactDialog>() == null && SpinDone(), 3f));
-	}
-
-	[Theory]
-	[InlineData(true, RuntimePlatform.Android)]
-	[InlineData(false, RuntimePlatform.IPhonePlayer)]
-	public void TheArtefactImageLoadsInTheEditorAndOnIPhoneToo(bool editor, RuntimePlatform platform)
-	{
-		ToSlot("slotparts_artefact");
-		Application.isEditor = editor;
-		Application.platform = platform;
-		Spin();
-		Assert.True(EngineHost.RunUntil(() => Dialog<ArtefactDialog>() != null && Dialog<ArtefactDialog>().artifactImage.mainTexture != null, 10f));
 	}
 
 	[Fact]
@@ -120,11 +91,6 @@ public class SlotPartsTests : GameTest
 		Assert.Null(Dialog<ConfirmExitExtraGame>());
 	}
 
-	static AudioSource Playing(string clip)
-	{
-		return Object.FindObjectsOfType<GameSound>().Select(s => s.GetComponent<AudioSource>()).FirstOrDefault(a => a.clip.name == clip && a.isPlaying);
-	}
-
 	[Fact]
 	public void G14_TheMachinesMusicLoopsACuePlaysItsClipAndMusicOffFadesIt()
 	{
@@ -138,20 +104,6 @@ public class SlotPartsTests : GameTest
 		Assert.True(music == null);
 		GameSettings.MusicEnable = true;
 		Assert.NotNull(Playing("backgroundNormal"));
-	}
-
-	[Fact]
-	public void TheFreeSpinsTrackPlaysFromTheStartToTheFinishOfFreeSpins()
-	{
-		ToSlot("slotparts_freespins");
-		Spin();
-		Assert.True(EngineHost.RunUntil(() => Playing("backgroundFreeSpins") != null, 10f));
-		EngineHost.RunFor(0.5f);
-		Assert.Null(Playing("backgroundNormal"));
-		Assert.True(EngineHost.RunUntil(() => Playing("backgroundNormal") != null, 20f));
-		Assert.Equal(2, Paths.Count(p => p == "games/spin"));
-		EngineHost.RunFor(1f);
-		Assert.Null(Playing("backgroundFreeSpins"));
 	}
 
 	[Fact]

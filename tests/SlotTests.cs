@@ -6,9 +6,13 @@ public class SlotTests : GameTest
 {
 	static int[] Rows(int reel)
 	{
-		// Row 0 is the top visible one; one spare symbol sits above the rows.
-		return SlotGame.current.reels[reel].symbols.OrderByDescending(s => s.transform.localPosition.y)
-			.Skip(1).Take(3).Select(s => s.symbol.id).ToArray();
+		return Enumerable.Range(0, 3).Select(row => Symbol(reel, row).symbol.id).ToArray();
+	}
+
+	/// <summary>Row 0 is the top visible one; one spare symbol sits above the rows.</summary>
+	static UISymbol Symbol(int reel, int row)
+	{
+		return SlotGame.current.reels[reel].symbols.OrderByDescending(s => s.transform.localPosition.y).ElementAt(row + 1);
 	}
 
 	[Fact]
@@ -30,22 +34,17 @@ public class SlotTests : GameTest
 		Assert.True(UISpinButton.current.button.isEnabled);
 	}
 
-	static void ClickSpin()
-	{
-		UISpinButton.current.gameObject.SendMessage("OnClick");
-	}
-
 	[Fact]
 	public void ASpinLandsOnTheRepliedSymbolsShowsTheWinAndLoopsItsCombinations()
 	{
 		ToSlot("slot_win");
 		int shown = 0;
 		EventAggregator.AddListener(ESlotEvent.SlotEventShowWinCombination, m => shown++);
-		ClickSpin();
+		Spin();
 		Assert.False(UISpinButton.current.button.isEnabled);
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled));
 		// The stop button: a second click stops the reels before the mode's spin duration.
-		ClickSpin();
+		Spin();
 		bool stopped = false;
 		EventAggregator.AddListener(ESlotEvent.SlotEventAllReelsStop, m => stopped = true);
 		Assert.True(EngineHost.RunUntil(() => stopped, 1f));
@@ -60,20 +59,14 @@ public class SlotTests : GameTest
 		Assert.True(shown >= 4);
 		Assert.True(EventAggregator.current.queueIsRuning);
 		// The next spin ends the loop.
-		ClickSpin();
+		Spin();
 		Assert.False(EventAggregator.current.queueIsRuning);
 		Assert.Equal("", DoubleButtonControl.current.winControl.winCountText.text);
 	}
 
 	static void Click(string control, string button)
 	{
-		Object.FindObjectsOfType<MonoBehaviour>().First(c => c.name == control).GetComponentsInChildren<UIButton>()
-			.Single(b => b.name == button).gameObject.SendMessage("OnClick");
-	}
-
-	static UISymbol Symbol(int reel, int row)
-	{
-		return SlotGame.current.reels[reel].symbols.OrderByDescending(s => s.transform.localPosition.y).ElementAt(row + 1);
+		Click(Object.FindObjectsOfType<MonoBehaviour>().First(c => c.name == control), button);
 	}
 
 	/// <summary>An active symbol draws above the normal ones.</summary>
@@ -112,7 +105,7 @@ public class SlotTests : GameTest
 	{
 		ToSlot();
 		Player.current.money1 = 19;
-		ClickSpin();
+		Spin();
 		EngineHost.RunFor(1f);
 		Assert.NotNull(Dialog<MoneyFinishDialog>());
 		Assert.DoesNotContain("games/spin", Paths);
@@ -134,19 +127,34 @@ public class SlotTests : GameTest
 	}
 
 	[Fact]
+	public void AutospinStopsWhenABonusGameStarts()
+	{
+		ToSlot("bonus_boxes");
+		Click("ScreenSlot", "AutoSpinButton");
+		Click("AutoSpinSelector", "10");
+		Assert.True(EngineHost.RunUntil(() => Dialog<DialogBoxGame>() != null, 10f));
+		Assert.False(UISpinButton.current.IsAutoMode);
+	}
+
+	[Fact]
 	public void FreeSpinsCountDownChainedSpinsAndFinish()
 	{
 		ToSlot("slot_freespins");
 		int finished = 0;
 		EventAggregator.AddListener(ESlotEvent.SlotEventFinishFreeSpins, m => finished++);
-		ClickSpin();
+		Spin();
 		FreeSpinsControl control = Object.FindObjectsOfType<FreeSpinsControl>()[0];
 		Assert.True(EngineHost.RunUntil(() => control.freeSpinsCount.text == "2", 10f));
+		// The free spins' own track replaces the machine's music until they finish.
+		Assert.True(EngineHost.RunUntil(() => Playing("backgroundFreeSpins") != null, 1f));
+		EngineHost.RunFor(0.5f);
+		Assert.Null(Playing("backgroundNormal"));
 		Assert.True(EngineHost.RunUntil(() => finished == 1, 20f));
 		Assert.Equal(3, Paths.Count(p => p == "games/spin"));
 		Assert.Equal("0", control.freeSpinsCount.text);
 		Assert.Equal(0, SlotGame.current.free_spins);
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 3f));
+		Assert.True(EngineHost.RunUntil(() => Playing("backgroundNormal") != null && Playing("backgroundFreeSpins") == null, 2f));
 	}
 
 	[Fact]
@@ -155,7 +163,7 @@ public class SlotTests : GameTest
 		ToSlot("slot_bigwin");
 		int shown = 0;
 		EventAggregator.AddListener(ESlotEvent.SlotEventShowWinCombination, m => shown++);
-		ClickSpin();
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<BigWinDialog>() != null, 10f));
 		Assert.Null(Dialog<MegaWinDialog>());
 		Assert.True(EngineHost.RunUntil(() => Dialog<MegaWinDialog>() != null, 6f));
@@ -169,7 +177,7 @@ public class SlotTests : GameTest
 	public void LevelUpCollectsFetchesTheConfigAgainAndHidesTheShareToggleWithoutSignIn()
 	{
 		ToSlot("slot_levelup");
-		ClickSpin();
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Dialog<LevelUpDialog>() != null, 10f));
 		LevelUpDialog dialog = Dialog<LevelUpDialog>();
 		Assert.Equal("4", dialog.levelText.text);
@@ -193,7 +201,7 @@ public class SlotTests : GameTest
 		ToSlot("slot_reels");
 		int anticipation = 0;
 		EventAggregator.AddListener(ESlotEvent.AnticipationBegin, m => anticipation++);
-		ClickSpin();
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => Active(Symbol(2, 1)), 10f));
 		// Scatters on reels 0 and 1 slow the later reels.
 		Assert.True(anticipation > 0);
@@ -207,7 +215,7 @@ public class SlotTests : GameTest
 		Assert.Equal(new[] { 6, 5, 4 }, Rows(4));
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 6f));
 		Assert.False(Active(Symbol(2, 1)));
-		ClickSpin();
+		Spin();
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled && Rows(1)[0] == 1, 6f));
 		// The locked reel kept its symbols and their animation.
 		Assert.Equal(new[] { 0, 2, 3 }, Rows(0));

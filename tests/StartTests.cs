@@ -10,6 +10,7 @@ public class StartTests : GameTest
 	{
 		ToLobby();
 		Assert.Equal("lobby", Application.loadedLevelName);
+		Assert.Equal("trackAppLaunch()", AppsFlyer.Calls.Last());
 		Assert.Equal(new[] { "player/login", "payments/list", "games/list", "other_games/list", "other_games/direct_banners" },
 			Paths.Take(5));
 		Assert.Contains("token-push-project", server.Requests[0].Body);

@@ -20,8 +20,7 @@ namespace UnityEngine
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
 
         /// <summary>Takes the size from PNG bytes; false (size kept) for anything else.</summary>
-        public bool LoadImage(byte[] data) => LoadImage(data, false);
-        public bool LoadImage(byte[] data, bool markNonReadable)
+        public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
@@ -30,11 +29,8 @@ namespace UnityEngine
         }
     }
 
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
-
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         /// <summary>In pixels from the rect's corner, as Unity reports it.</summary>
         public Vector2 pivot { get; private set; }
@@ -43,36 +39,26 @@ namespace UnityEngine
         Sprite() { }
 
         /// <summary>pivot is given normalized (0..1), as in Unity.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0,
-            SpriteMeshType meshType = SpriteMeshType.Tight, Vector4 border = default)
-            => new Sprite
-            {
-                texture = texture, rect = rect, border = border,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-            };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+            => new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
     }
 
     public sealed class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+        public float length { get; private set; }
 
         AudioClip() { }
 
         /// <summary>A clip of lengthSamples / frequency seconds (no sound data).</summary>
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
     }
 
     public class TextAsset : Object
     {
         readonly string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text => m_Text;
-        public byte[] bytes => Encoding.UTF8.GetBytes(m_Text);
         public override string ToString() => m_Text;
     }
 
@@ -81,12 +67,8 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     /// <summary>Evaluate interpolates linearly between the keys and holds the end values outside them.</summary>
@@ -96,22 +78,7 @@ namespace UnityEngine
         [SerializeField] Keyframe[] m_Keys;
 
         public AnimationCurve() : this(new Keyframe[0]) { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])m_Keys.Clone();
-            set => m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray();
-        }
-        public int length => m_Keys.Length;
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            keys = m_Keys.Append(key).ToArray();
-            return Array.IndexOf(m_Keys, key);
-        }
+        public AnimationCurve(params Keyframe[] keys) { m_Keys = keys.OrderBy(k => k.time).ToArray(); }
 
         public float Evaluate(float time)
         {
@@ -124,9 +91,6 @@ namespace UnityEngine
             }
             return m_Keys[m_Keys.Length - 1].value;
         }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 
     /// <summary>Holds the assets the host registered under the bundle's name (EngineHost.RegisterAssetBundle).</summary>
@@ -173,15 +137,12 @@ namespace UnityEngine
         public bool playOnAwake = true;
         float m_Volume = 1f;
         [NonSerialized] bool playing;
-        [NonSerialized] float startTime, pausedAt, oneShotEnd;
+        [NonSerialized] float startTime;
 
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
 
-        float Elapsed => clip == null ? 0 : loop ? Mathf.Repeat(Time.time - startTime, clip.length) : Mathf.Min(Time.time - startTime, clip.length);
-
         /// <summary>Playing in game time: until the clip's length has passed, or forever when looping.</summary>
-        public bool isPlaying => (playing && clip != null && (loop || Time.time - startTime < clip.length)) || Time.time < oneShotEnd;
-        public float time { get => playing ? Elapsed : pausedAt; set { startTime = Time.time - value; pausedAt = value; } }
+        public bool isPlaying => playing && clip != null && (loop || Time.time - startTime < clip.length);
 
         public void Play()
         {
@@ -190,17 +151,8 @@ namespace UnityEngine
             playing = true;
             startTime = Time.time;
         }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null && isActiveAndEnabled) oneShotEnd = Mathf.Max(oneShotEnd, Time.time + clip.length);
-        }
-        public void Pause()
-        {
-            if (!playing) return;
-            pausedAt = Elapsed;
-            playing = false;
-        }
-        public void Stop() { playing = false; pausedAt = 0; oneShotEnd = 0; }
+        public void Pause() => playing = false;
+        public void Stop() => playing = false;
 
         internal override void EngineEnable() { if (playOnAwake && clip != null) Play(); }
         internal override void EngineDisable() => Stop();
@@ -208,18 +160,13 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
-    public sealed class Canvas : Behaviour
-    {
-        public int sortingOrder;
-    }
+    public sealed class Canvas : Behaviour { }
 }

@@ -14,12 +14,12 @@ namespace UnityEngine
     /// <summary>
     /// Plays Unity's part. A frame: WWW results that arrived become visible, time advances by FrameTime,
     /// pressed keys apply, pending destroys run, 2D physics moves bodies and sends triggers, Start (once),
-    /// Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, then a scene load asked for in the frame.
+    /// Update, coroutines, LateUpdate, destroys, then a scene load asked for in the frame.
     /// </summary>
     public static class EngineHost
     {
         /// <summary>Game seconds per frame.</summary>
-        public static float FrameTime = 1f / 30f;
+        internal const float FrameTime = 1f / 30f;
         /// <summary>Application.OpenURL records here.</summary>
         public static List<string> OpenedUrls = new List<string>();
         /// <summary>Application.Quit sets it.</summary>
@@ -151,10 +151,9 @@ namespace UnityEngine
                     }
                 foreach (MonoBehaviour b in behaviours.ToArray())
                     if (b.enabledCalled && b.started && !b.destroyed && b.callbacks.Update != null) Invoke(b.callbacks.Update, b);
-                RunCoroutines(false);
+                RunCoroutines();
                 foreach (MonoBehaviour b in behaviours.ToArray())
                     if (b.enabledCalled && b.started && !b.destroyed && b.callbacks.LateUpdate != null) Invoke(b.callbacks.LateUpdate, b);
-                RunCoroutines(true);
                 foreach (var d in timedDestroy.ToArray())
                     if (Time.time >= d.at - 1e-4f) { timedDestroy.Remove(d); ScheduleDestroy(d.obj, 0); }
                 FlushDestroys();
@@ -354,7 +353,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             coroutines.Add(co);
             owner.coroutines.Add(co);
@@ -399,15 +398,14 @@ namespace UnityEngine
             co.owner.coroutines.Remove(co);
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { Finish(co); continue; }
-                bool ready = co.wait is WaitForEndOfFrame ? endOfFrame
-                    : !endOfFrame && co.frame < Time.frameCount
-                      && (co.wait is WaitForSeconds ? Time.time >= co.resumeAt - 1e-4f : !(co.wait is Coroutine c) || c.done);
+                bool ready = co.frame < Time.frameCount
+                    && (co.wait is WaitForSeconds ? Time.time >= co.resumeAt - 1e-4f : !(co.wait is Coroutine c) || c.done);
                 if (ready) Advance(co);
             }
         }
@@ -452,7 +450,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.m_Parent == null && !go.isAsset && !go.keepOnLoad) DestroyNow(go);
             int index = sceneOrder.IndexOf(name);
             Application.loadedLevelName = name;
-            Application.loadedLevel = index;
             scenes[name]();
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (!b.destroyed && b.awoken && b.gameObject.activeInHierarchy) Invoke(b.callbacks.OnLevelWasLoaded, b, new object[] { index });
@@ -476,7 +473,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         /// <summary>Registered assets first; a TextAsset falls back to the file Resources/&lt;path&gt;.&lt;ext&gt; beside the program.</summary>
         public static Object Load(string path, Type type)

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, EngineHost.BuildingPrefabs) { }
         public GameObject(string name, params Type[] components) : this(name)
         {
@@ -57,7 +56,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(componentType)) return transform;
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             Component c = AttachRaw((Component)Activator.CreateInstance(componentType, true));
             if (activeInHierarchy) EngineHost.Awaken(c);
@@ -103,7 +102,5 @@ namespace UnityEngine
         /// <summary>Calls the method on every MonoBehaviour of this object, private ones too (not on inactive objects).</summary>
         public void SendMessage(string methodName) => EngineHost.Dispatch(this, methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => EngineHost.Dispatch(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => EngineHost.Dispatch(this, methodName, null, false, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => EngineHost.Dispatch(this, methodName, value, true, options);
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     public class SpaceAttribute : PropertyAttribute
     {
         public readonly float height;
-        public SpaceAttribute() : this(8) { }
         public SpaceAttribute(float height) { this.height = height; }
     }
 
@@ -37,10 +36,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     /// <summary>Writes to the console unless EngineHost.Quiet.</summary>
@@ -62,19 +60,16 @@ namespace UnityEngine
         static readonly Dictionary<string, object> data = new Dictionary<string, object>();
 
         public static int GetInt(string key, int defaultValue = 0) => data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => data[key] = value;
-        public static void SetFloat(string key, float value) => data[key] = value;
         public static void SetString(string key, string value) => data[key] = value ?? "";
         public static bool HasKey(string key) => data.ContainsKey(key);
         public static void DeleteKey(string key) => data.Remove(key);
-        public static void DeleteAll() => data.Clear();
 
-        /// <summary>One line a key: kind (i, f, s), key and value, tab-separated and escaped.</summary>
+        /// <summary>One line a key: kind (i, s), key and value, tab-separated and escaped.</summary>
         public static void Save()
         {
-            var lines = data.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(p.Key)
+            var lines = data.Select(p => (p.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(p.Key)
                 + "\t" + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
             File.WriteAllLines(EngineHost.PlayerPrefsPath, lines);
         }
@@ -88,8 +83,7 @@ namespace UnityEngine
                 string[] p = line.Split('\t');
                 if (p.Length != 3) continue;
                 string key = Uri.UnescapeDataString(p[1]), value = Uri.UnescapeDataString(p[2]);
-                data[key] = p[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture)
-                    : p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+                data[key] = p[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture) : (object)value;
             }
         }
     }
@@ -104,11 +98,8 @@ namespace UnityEngine
         public static bool isEditor { get; set; }
         public static string streamingAssetsPath { get; set; }
         public static string temporaryCachePath { get; set; }
-        public static string persistentDataPath { get; set; }
-        public static string dataPath { get; set; }
         public static int targetFrameRate { get; set; }
         public static string loadedLevelName { get; set; }
-        public static int loadedLevel { get; set; }
 
         public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
         public static void Quit() => EngineHost.QuitRequested = true;
@@ -117,24 +108,18 @@ namespace UnityEngine
         {
             platform = RuntimePlatform.Android;
             isEditor = false;
-            dataPath = AppContext.BaseDirectory;
             streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-            string temp = Path.Combine(Path.GetTempPath(), "engine-standin-" + Guid.NewGuid().ToString("N"));
-            temporaryCachePath = Directory.CreateDirectory(Path.Combine(temp, "cache")).FullName;
-            persistentDataPath = Directory.CreateDirectory(Path.Combine(temp, "data")).FullName;
+            temporaryCachePath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "engine-standin-" + Guid.NewGuid().ToString("N"), "cache")).FullName;
             targetFrameRate = -1;
             loadedLevelName = "";
-            loadedLevel = -1;
         }
     }
 
     public static class Screen
     {
         static Screen() => Reset();
-        public static int width { get; set; }
-        public static int height { get; set; }
         public static int sleepTimeout { get; set; }
-        internal static void Reset() { width = 1280; height = 720; sleepTimeout = SleepTimeout.SystemSetting; }
+        internal static void Reset() { sleepTimeout = SleepTimeout.SystemSetting; }
     }
 
     public static class SleepTimeout
@@ -147,8 +132,6 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyUp(KeyCode key) => EngineHost.keysNow.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => EngineHost.keysNow.Contains(key);
-        public static bool GetKey(KeyCode key) => EngineHost.keysNow.Contains(key);
     }
 
     /// <summary>Game time: each frame advances it by EngineHost.FrameTime.</summary>

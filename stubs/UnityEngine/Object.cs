@@ -38,13 +38,9 @@ namespace UnityEngine
             go.keepOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object
-            => Cloner.Clone(original, parent, worldPositionStays, null);
+        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => Cloner.Clone(original, null, false, t => { t.position = position; t.rotation = rotation; });
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => Cloner.Clone(original, parent, false, t => { t.position = position; t.rotation = rotation; });
+            => Cloner.Clone(original, t => { t.position = position; t.rotation = rotation; });
 
         /// <summary>Objects on GameObjects active in the scene (no prefabs, no inactive ones), in creation order.</summary>
         public static Object[] FindObjectsOfType(Type type)
@@ -73,7 +69,7 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static T Clone<T>(T original, Transform parent, bool worldStays, Action<Transform> place) where T : Object
+        internal static T Clone<T>(T original, Action<Transform> place) where T : Object
         {
             if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -88,12 +84,8 @@ namespace UnityEngine
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, c.GetType(), map, 0, true);
             root.name = source.name + "(Clone)";
-            if (parent != null) root.transform.SetParentRaw(parent);
-            if (worldStays || parent == null)
-            {
-                root.transform.position = source.transform.position;
-                root.transform.rotation = source.transform.rotation;
-            }
+            root.transform.position = source.transform.position;
+            root.transform.rotation = source.transform.rotation;
             place?.Invoke(root.transform);
             root.isAsset = EngineHost.BuildingPrefabs;
             if (root.activeInHierarchy) EngineHost.Activate(root);

@@ -13,14 +13,13 @@ namespace UnityEngine
     /// </summary>
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static readonly Vector2 gravity = new Vector2(0, -9.81f);
         static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static readonly List<Collider2D> colliders = new List<Collider2D>();
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         internal static void Reset()
         {
-            gravity = new Vector2(0, -9.81f);
             bodies.Clear(); colliders.Clear(); touching.Clear();
         }
 
@@ -77,7 +76,7 @@ namespace UnityEngine
         static void Shape(Collider2D c, out Vector2 center, out Vector2 half, out float radius)
         {
             Vector3 s = c.transform.lossyScale;
-            center = c.transform.TransformPoint(c.offset);
+            center = c.transform.position;
             if (c is CircleCollider2D circle)
             {
                 radius = circle.radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
@@ -115,7 +114,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -131,12 +129,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
 
-    public sealed class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-        public Vector3 center;
-    }
+    public sealed class BoxCollider : Collider { }
 }

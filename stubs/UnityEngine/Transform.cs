@@ -17,7 +17,6 @@ namespace UnityEngine
         internal Transform() { }
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
@@ -53,8 +52,6 @@ namespace UnityEngine
 
         /// <summary>Setting parent keeps the world placement, like SetParent(p, true).</summary>
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -100,9 +97,6 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
 
         internal RectTransform() { }
-
-        /// <summary>The rect in local space around the pivot.</summary>
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {

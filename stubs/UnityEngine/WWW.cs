@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// http(s) URLs: GET, or POST when data is given; file:// URLs and plain paths read the file.
-    /// The result becomes visible (isDone) at the start of the next frame after it arrives; EngineHost.Step waits for it.
+    /// The result becomes visible at the start of the next frame after it arrives; EngineHost.Step waits for it.
     /// error is null on success, else the transport error, "&lt;code&gt; &lt;reason&gt;" for a non-2xx status, or the missing file.
     /// </summary>
     public class WWW : CustomYieldInstruction, IDisposable
@@ -27,7 +27,6 @@ namespace UnityEngine
         AssetBundle m_Bundle;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Url = url;
@@ -47,9 +46,6 @@ namespace UnityEngine
         /// <summary>No cache of its own: the same as new WWW(url).</summary>
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 
-        public string url => m_Url;
-        public bool isDone => done;
-        public float progress => done ? 1f : 0f;
         public string error => done ? m_Error : null;
         public byte[] bytes => done ? m_Bytes : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);

@@ -1,4 +1,4 @@
-// Stand-in for the AdColony Unity SDK: configure zones, video and V4VC (rewarded) video with their callbacks; videos are available unless a test clears VideosAvailable.
+// Stand-in for the AdColony Unity SDK: configure zones, V4VC (rewarded) video with its callbacks; videos are available unless a test clears VideosAvailable.
 using System.Collections.Generic;
 
 public class AdColonyAd
@@ -10,13 +10,11 @@ public class AdColonyAd
 
 public static class AdColony
 {
-    public delegate void VideoStartedDelegate();
     public delegate void VideoFinishedDelegate(bool ad_was_shown);
     public delegate void VideoFinishedWithInfoDelegate(AdColonyAd ad_shown);
     public delegate void V4VCResultDelegate(bool success, string name, int amount);
     public delegate void AdAvailabilityChangeDelegate(bool available, string zone_id);
 
-    public static VideoStartedDelegate OnVideoStarted;
     public static VideoFinishedDelegate OnVideoFinished;
     public static VideoFinishedWithInfoDelegate OnVideoFinishedWithInfo;
     public static V4VCResultDelegate OnV4VCResult;
@@ -24,12 +22,6 @@ public static class AdColony
 
     /// <summary>Test switch: whether configured zones have a video to play (default true).</summary>
     public static bool VideosAvailable = true;
-    /// <summary>The V4VC reward the zones give.</summary>
-    public static string RewardName = "credits";
-    public static int RewardAmount = 1;
-
-    public static string AppId { get; private set; }
-    public static string CustomID { get; private set; }
     /// <summary>Zones of the last Configure.</summary>
     public static readonly List<string> Zones = new List<string>();
     /// <summary>Zones whose video was played, in order.</summary>
@@ -37,32 +29,26 @@ public static class AdColony
 
     public static void Configure(string app_version, string app_id, params string[] zone_ids)
     {
-        AppId = app_id;
         Zones.Clear();
         Zones.AddRange(zone_ids);
         foreach (var zone in zone_ids)
             if (OnAdAvailabilityChange != null) OnAdAvailabilityChange(VideosAvailable, zone);
     }
 
-    public static void SetCustomID(string custom_id) { CustomID = custom_id; }
+    public static void SetCustomID(string custom_id) { }
 
     public static bool IsVideoAvailable(string zone_id) { return VideosAvailable && Zones.Contains(zone_id); }
 
     public static bool IsV4VCAvailable(string zone_id) { return IsVideoAvailable(zone_id); }
 
-    public static bool ShowVideoAd(string zone_id) { return Play(zone_id, false); }
-
-    /// <summary>Plays the zone's video: OnVideoStarted, OnV4VCResult, OnVideoFinished, OnVideoFinishedWithInfo; with none available only the two finish callbacks, not shown.</summary>
-    public static bool ShowV4VC(bool popup_result, string zone_id) { return Play(zone_id, true); }
-
-    static bool Play(string zone_id, bool v4vc)
+    /// <summary>Plays the zone's video: OnV4VCResult (the zone's reward, 1 "credits"), OnVideoFinished, OnVideoFinishedWithInfo; with none available only the two finish callbacks, not shown.</summary>
+    public static bool ShowV4VC(bool popup_result, string zone_id)
     {
         bool shown = IsVideoAvailable(zone_id);
         if (shown)
         {
             Played.Add(zone_id);
-            if (OnVideoStarted != null) OnVideoStarted();
-            if (v4vc && OnV4VCResult != null) OnV4VCResult(true, RewardName, RewardAmount);
+            if (OnV4VCResult != null) OnV4VCResult(true, "credits", 1);
         }
         if (OnVideoFinished != null) OnVideoFinished(shown);
         if (OnVideoFinishedWithInfo != null) OnVideoFinishedWithInfo(new AdColonyAd { shown = shown, zoneID = zone_id });
@@ -72,9 +58,8 @@ public static class AdColony
     /// <summary>For tests: unconfigured, videos available, no handlers, nothing played.</summary>
     public static void ResetStandIn()
     {
-        OnVideoStarted = null; OnVideoFinished = null; OnVideoFinishedWithInfo = null; OnV4VCResult = null; OnAdAvailabilityChange = null;
+        OnVideoFinished = null; OnVideoFinishedWithInfo = null; OnV4VCResult = null; OnAdAvailabilityChange = null;
         VideosAvailable = true;
-        AppId = CustomID = null;
         Zones.Clear();
         Played.Clear();
     }

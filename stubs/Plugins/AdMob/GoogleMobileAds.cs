@@ -20,10 +20,7 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition { Top, Bottom }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     /// <summary>Loads fill unless the ad unit id is empty (then OnAdFailedToLoad, as an invalid request).</summary>
     public class InterstitialAd
@@ -48,7 +45,7 @@ namespace GoogleMobileAds.Api
                 if (destroyed) return;
                 if (string.IsNullOrEmpty(adUnitId))
                 {
-                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Invalid request: no ad unit id" });
+                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
                     return;
                 }
                 loaded = true;
@@ -95,7 +92,7 @@ namespace GoogleMobileAds.Api
                 if (destroyed) return;
                 if (string.IsNullOrEmpty(adUnitId))
                 {
-                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Invalid request: no ad unit id" });
+                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
                     return;
                 }
                 loaded = true;

@@ -1,9 +1,9 @@
-// Stand-in for the AppsFlyer tracking SDK: records the calls it gets.
+// Stand-in for the AppsFlyer tracking SDK: it records the calls that the real SDK reports to
+// AppsFlyer's servers, so a host can read what was tracked.
 using System.Collections.Generic;
 
 public static class AppsFlyer
 {
-    /// <summary>Every call, in order, as "method(argument)".</summary>
     public static readonly List<string> Calls = new List<string>();
 
     public static void setIsSandbox(bool isSandbox) { Calls.Add("setIsSandbox(" + isSandbox + ")"); }

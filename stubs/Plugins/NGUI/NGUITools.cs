@@ -43,28 +43,11 @@ public class BetterList<T>
 	public T[] buffer;
 	public int size = 0;
 
-	public T this[int i]
-	{
-		get { return buffer[i]; }
-		set { buffer[i] = value; }
-	}
-
 	public void Add(T item)
 	{
 		if (buffer == null || size == buffer.Length)
 			Array.Resize(ref buffer, buffer == null ? 32 : buffer.Length * 2);
 		buffer[size++] = item;
-	}
-
-	public bool Remove(T item)
-	{
-		if (buffer == null) return false;
-		int i = Array.IndexOf(buffer, item, 0, size);
-		if (i < 0) return false;
-		--size;
-		Array.Copy(buffer, i + 1, buffer, i, size - i);
-		buffer[size] = default(T);
-		return true;
 	}
 
 	public void Clear() { size = 0; }

@@ -17,8 +17,6 @@ public class UIButtonColor : MonoBehaviour
 /// behaviour's enabled flag.</summary>
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	public override bool isEnabled
@@ -43,19 +41,14 @@ public class UIButton : UIButtonColor
 
 	void OnClick()
 	{
-		if (current != null || !isEnabled) return;
-		current = this;
-		try { EventDelegate.Execute(onClick); }
-		finally { current = null; }
+		if (isEnabled) EventDelegate.Execute(onClick);
 	}
 }
 
 /// <summary>A checkbox. Before Start, value writes startsActive; Start applies startsActive and runs
-/// onChange. Each later change of value runs onChange with UIToggle.current set. A click flips it.</summary>
+/// onChange. Each later change of value runs onChange. A click flips it.</summary>
 public class UIToggle : MonoBehaviour
 {
-	public static UIToggle current;
-
 	public bool startsActive = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -89,18 +82,13 @@ public class UIToggle : MonoBehaviour
 	{
 		if (mIsActive == state) return;
 		mIsActive = state;
-		if (current != null) return;
-		current = this;
-		try { EventDelegate.Execute(onChange); }
-		finally { current = null; }
+		EventDelegate.Execute(onChange);
 	}
 }
 
-/// <summary>A drop-down of strings; setting a different value runs onChange with UIPopupList.current set.</summary>
+/// <summary>A drop-down of strings; setting a different value runs onChange.</summary>
 public class UIPopupList : MonoBehaviour
 {
-	public static UIPopupList current;
-
 	public List<string> items = new List<string>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -113,10 +101,7 @@ public class UIPopupList : MonoBehaviour
 		{
 			if (mSelected == value) return;
 			mSelected = value;
-			UIPopupList old = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = old; }
+			EventDelegate.Execute(onChange);
 		}
 	}
 }

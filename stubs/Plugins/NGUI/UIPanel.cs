@@ -68,16 +68,6 @@ public class SpringPanel : MonoBehaviour
 
 	UIPanel mPanel;
 
-	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
-	{
-		SpringPanel sp = go.GetComponent<SpringPanel>();
-		if (sp == null) sp = go.AddComponent<SpringPanel>();
-		sp.target = pos;
-		sp.strength = strength;
-		sp.enabled = true;
-		return sp;
-	}
-
 	void Update()
 	{
 		if (mPanel == null) mPanel = GetComponent<UIPanel>();

@@ -5,11 +5,11 @@ using UnityEngine;
 /// <summary>Base of tweens: each Update (game time, after delay) advances tweenFactor by
 /// Time.deltaTime / duration and calls OnUpdate with the eased factor. A finished Once tween disables
 /// itself, then calls onFinishAction once (the action is cleared before the call, so the callback may
-/// start the tween again with a new action). Loop wraps, PingPong turns back at either end.</summary>
+/// start the tween again with a new action). PingPong turns back at either end.</summary>
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Method { Linear, EaseIn, EaseOut, BounceIn }
+	public enum Style { Once, PingPong }
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
@@ -29,12 +29,6 @@ public abstract class UITweener : MonoBehaviour
 		get { return (duration > 0f ? 1f / duration : 1000f) * mDirection; }
 	}
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	protected virtual void Update()
 	{
 		float time = Time.time;
@@ -47,11 +41,7 @@ public abstract class UITweener : MonoBehaviour
 
 		mFactor += amountPerDelta * Time.deltaTime;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f)
 			{
@@ -86,9 +76,7 @@ public abstract class UITweener : MonoBehaviour
 		{
 			case Method.EaseIn: val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val)); break;
 			case Method.EaseOut: val = Mathf.Sin(0.5f * Mathf.PI * val); break;
-			case Method.EaseInOut: val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI); break;
 			case Method.BounceIn: val = BounceLogic(val); break;
-			case Method.BounceOut: val = 1f - BounceLogic(1f - val); break;
 		}
 		OnUpdate(val, isFinished);
 	}
@@ -101,24 +89,6 @@ public abstract class UITweener : MonoBehaviour
 		val -= 0.9545454f;
 		return 7.5625f * val * val + 0.984375f;
 	}
-
-	/// <summary>Starts again from the beginning of the current direction (after delay).</summary>
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor, false);
-	}
-
-	public void Play(bool forward)
-	{
-		mDirection = forward ? 1f : -1f;
-		enabled = true;
-	}
-
-	public void PlayForward() { Play(true); }
-
-	public void PlayReverse() { Play(false); }
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 

@@ -30,13 +30,10 @@ namespace OnePF
 
     public class Purchase
     {
-        public string OrderId { get; set; }
         public string Sku { get; set; }
-        public string DeveloperPayload { get; set; }
         public string Token { get; set; }
         public string OriginalJson { get; set; }
         public string Signature { get; set; }
-        public string AppstoreName { get; set; }
     }
 
     public class Inventory
@@ -52,7 +49,7 @@ namespace OnePF
         public static bool PayPurchases;
         /// <summary>What the store holds: paid purchases not yet consumed.</summary>
         public static readonly List<Purchase> Owned = new List<Purchase>();
-        public static Options options;
+        static Options options;
         static int orders;
 
         public static void init(Options options)
@@ -74,10 +71,9 @@ namespace OnePF
                 return;
             }
             int n = ++orders;
-            var p = new Purchase { Sku = sku, DeveloperPayload = developerPayload, OrderId = "GPA.0000-" + n,
-                Token = "token-" + sku + "-" + n, AppstoreName = OpenIAB_Android.STORE_GOOGLE };
+            var p = new Purchase { Sku = sku, Token = "token-" + sku + "-" + n };
             p.OriginalJson = JsonSerializer.Serialize(new Dictionary<string, object> {
-                { "orderId", p.OrderId }, { "productId", sku }, { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() },
+                { "orderId", "GPA.0000-" + n }, { "productId", sku }, { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() },
                 { "purchaseState", 0 }, { "developerPayload", developerPayload }, { "purchaseToken", p.Token } });
             p.Signature = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(p.OriginalJson)));
             Owned.Add(p);

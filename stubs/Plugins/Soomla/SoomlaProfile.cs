@@ -17,14 +17,11 @@ namespace Soomla.Profile
     public class UserProfile
     {
         public Provider Provider;
-        public string ProfileId;
-        public string FirstName;
     }
 
     public static class ProfileEvents
     {
         public static Action<UserProfile, bool, string> OnLoginFinished = delegate { };
-        public static Action<Provider, string, bool, string> OnLoginFailed = delegate { };
         public static Action<Provider> OnLogoutFinished = delegate { };
     }
 
@@ -35,15 +32,11 @@ namespace Soomla.Profile
 
         public static void Initialize() { initialized = true; }
 
-        /// <summary>Signs in at once: the profile is stored and OnLoginFinished raised (OnLoginFailed before Initialize).</summary>
+        /// <summary>Signs in at once: the profile is stored and OnLoginFinished raised (nothing before Initialize).</summary>
         public static void Login(Provider provider, string payload = "")
         {
-            if (!initialized || provider == null)
-            {
-                ProfileEvents.OnLoginFailed(provider, "SoomlaProfile is not initialized", false, payload);
-                return;
-            }
-            var profile = new UserProfile { Provider = provider, ProfileId = provider + "-user-1", FirstName = "Player" };
+            if (!initialized) return;
+            var profile = new UserProfile { Provider = provider };
             profiles[provider] = profile;
             ProfileEvents.OnLoginFinished(profile, false, payload);
         }
@@ -58,19 +51,12 @@ namespace Soomla.Profile
             return provider != null && profiles.ContainsKey(provider);
         }
 
-        public static UserProfile GetStoredUserProfile(Provider provider)
-        {
-            UserProfile p;
-            return provider != null && profiles.TryGetValue(provider, out p) ? p : null;
-        }
-
         /// <summary>For tests: not initialised, nobody signed in, no event handlers.</summary>
         public static void ResetStandIn()
         {
             initialized = false;
             profiles.Clear();
             ProfileEvents.OnLoginFinished = delegate { };
-            ProfileEvents.OnLoginFailed = delegate { };
             ProfileEvents.OnLogoutFinished = delegate { };
         }
     }
