@@ -23,20 +23,15 @@ namespace GoogleMobileAds.Api
     public class AdFailedToLoadEventArgs : EventArgs { }
 
     /// <summary>Loads fill unless the ad unit id is empty (then OnAdFailedToLoad, as an invalid request).</summary>
-    public class InterstitialAd
+    public abstract class Ad
     {
-        /// <summary>Interstitials shown, counted over all instances (for tests).</summary>
-        public static int ShownCount;
-
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
 
         readonly string adUnitId;
-        bool loaded, destroyed;
+        protected bool loaded, destroyed;
 
-        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+        protected Ad(string adUnitId) { this.adUnitId = adUnitId; }
 
         public void LoadAd(AdRequest request)
         {
@@ -49,9 +44,23 @@ namespace GoogleMobileAds.Api
                     return;
                 }
                 loaded = true;
+                Refresh();
                 if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
             });
         }
+
+        protected virtual void Refresh() { }
+    }
+
+    public class InterstitialAd : Ad
+    {
+        /// <summary>Interstitials shown, counted over all instances (for tests).</summary>
+        public static int ShownCount;
+
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public InterstitialAd(string adUnitId) : base(adUnitId) { }
 
         public bool IsLoaded() { return loaded && !destroyed; }
 
@@ -72,40 +81,20 @@ namespace GoogleMobileAds.Api
     }
 
     /// <summary>Shown once loaded until hidden; loads fill unless the ad unit id is empty.</summary>
-    public class BannerView
+    public class BannerView : Ad
     {
         /// <summary>Banners on screen now (for tests).</summary>
         public static readonly List<BannerView> OnScreen = new List<BannerView>();
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        bool hidden;
 
-        readonly string adUnitId;
-        bool loaded, hidden, destroyed;
-
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.adUnitId = adUnitId; }
-
-        public void LoadAd(AdRequest request)
-        {
-            AdEventPump.Post(() =>
-            {
-                if (destroyed) return;
-                if (string.IsNullOrEmpty(adUnitId))
-                {
-                    if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
-                    return;
-                }
-                loaded = true;
-                Refresh();
-                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-            });
-        }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) : base(adUnitId) { }
 
         public void Show() { hidden = false; Refresh(); }
         public void Hide() { hidden = true; Refresh(); }
         public void Destroy() { destroyed = true; Refresh(); }
 
-        void Refresh()
+        protected override void Refresh()
         {
             OnScreen.Remove(this);
             if (loaded && !hidden && !destroyed) OnScreen.Add(this);
