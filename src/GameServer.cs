@@ -7,7 +7,8 @@ using System.Text;
 /// <summary>
 /// Sends requests to the game server at domain + path, the parameters posted as JSON together with
 /// the signed-in player's id (every caller asks for POST). A transport error or an "error" field in
-/// the reply opens ErrorDialog instead of calling back; its Retry sends the same request again.
+/// the reply opens ErrorDialog instead of calling back (after the one already open has closed);
+/// its Retry sends the same request again.
 /// </summary>
 public class GameServer : MonoBehaviour
 {
@@ -67,7 +68,8 @@ public class GameServer : MonoBehaviour
 
         if (!rd.isSuccess)
         {
-            DialogManager.ShowDialog(EDialogType.ErrorDialog, new Dictionary<string, object> { { "request", rd } });
+            while (DialogManager.ShowDialog(EDialogType.ErrorDialog, new Dictionary<string, object> { { "request", rd } }) == null)
+                yield return null;
             yield break;
         }
         if (rd.callback != null)

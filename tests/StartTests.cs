@@ -31,8 +31,12 @@ public class StartTests : GameTest
 		dialog.OnQuitClick();
 		Assert.True(EngineHost.QuitRequested);
 		dialog.OnRetryClick();
+		// The price list failed too: its dialog opens once the first has closed.
+		Assert.True(EngineHost.RunUntil(() => Dialog<ErrorDialog>() != null && Dialog<ErrorDialog>() != dialog));
+		Dialog<ErrorDialog>().OnRetryClick();
 		Assert.True(EngineHost.RunUntil(LobbyShown));
 		Assert.Equal(2, Paths.Count(p => p == "games/list"));
+		Assert.Equal(2, Paths.Count(p => p == "payments/list"));
 		Assert.Equal(5, Game.current.gameList.Count);
 	}
 
