@@ -36,7 +36,8 @@ public class SoundBackground : MonoBehaviour
     private void OnMusicEnable(EventMessage mes)
     {
         audio.enabled = true;
-        audio.Play();
+        if (levelsForPlay.Contains(Application.loadedLevelName))
+            audio.Play();
     }
 
     private void OnMusicDisable(EventMessage mes)

@@ -104,6 +104,8 @@ public class SlotPartsTests : GameTest
 		Assert.True(music == null);
 		GameSettings.MusicEnable = true;
 		Assert.NotNull(Playing("backgroundNormal"));
+		// The lobby's track waits for the lobby, which plays and fades it in.
+		Assert.False(Object.FindObjectsOfType<SoundBackground>().Single().GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]
