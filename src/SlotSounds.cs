@@ -16,7 +16,9 @@ public class SlotSounds : MonoBehaviour
 	{
 		Cue(ESlotEvent.SlotEventBetClick, (pack, mes) => pack.buttonBet);
 		Cue(ESlotEvent.SlotEventSpinClick, (pack, mes) => pack.buttonSpin);
-		Cue(ESlotEvent.SlotEventReelStop, (pack, mes) => pack.reelSingleStop);
+		Cue(ESlotEvent.SlotEventReelStop, (pack, mes) => ((MessageStopReel)mes).reel.stopScenario.canUseStopSingleSound ? pack.reelSingleStop : null);
+		// The player's stop (an automatic one has no message) sounds once as the reels begin to stop.
+		Cue(ESlotEvent.SlotEventStopClick, (pack, mes) => mes != null && SlotGame.CurrentSpinMode.useSingleStopSound ? pack.reelSingleStop : null);
 		Cue(ESlotEvent.AnticipationBegin, (pack, mes) => pack.reelAnticipation);
 		// SlotEventWin comes after every spin; only a real win sounds.
 		Cue(ESlotEvent.SlotEventWin, (pack, mes) => ((MessageSpinResult)mes).total_win > 0 ? pack.win : null);

@@ -239,6 +239,11 @@ public class UIReel : MonoBehaviour
         // stop.
         if (shift_list.Count == 0)
         {
+            symbols_on_reel.Clear();
+            int j = -1;
+            SortSymbols();
+            for (int z = symbols.Length - 1; z >= 0; z--)
+                symbols_on_reel.Add(j++, symbols[z]);
             for (int z = 0; z < symbols_on_reel.Count; z++)
             {
                 KeyValuePair<int, UISymbol> symbol_pair = symbols_on_reel.ElementAt(z);

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the win of the last spin; the double game changes it through OnWinEvent.
+/// Shows the win of the last spin, or the free spins' total at their end; the double game changes
+/// it through OnWinEvent.
 /// </summary>
 public class WinControl : MonoBehaviour 
 {
@@ -14,12 +15,14 @@ public class WinControl : MonoBehaviour
 	{
 		EventAggregator.AddListener(ESlotEvent.SlotEventWin, OnWin);
 		EventAggregator.AddListener(ESlotEvent.SlotEventSpin, OnSpin);
+		EventAggregator.AddListener(ESlotEvent.SlotEventShowFreeSpinsWin, OnFreeSpinsWin);
 	}
 
 	private void OnDestroy()
 	{
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventWin, OnWin);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventSpin, OnSpin);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventShowFreeSpinsWin, OnFreeSpinsWin);
 	}
 
 	/// <summary>
@@ -34,6 +37,13 @@ public class WinControl : MonoBehaviour
 		{
 			Player.UpdatePlayer(result.playerState.json);
 		}
+	}
+
+	private void OnFreeSpinsWin(EventMessage mes)
+	{
+		MessageFreeSpinsResult result = (MessageFreeSpinsResult)mes;
+		if (!result.hide_result)
+			OnWinEvent(result.spinsWin);
 	}
 
 	private void OnSpin(EventMessage mes)

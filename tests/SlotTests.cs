@@ -48,6 +48,8 @@ public class SlotTests : GameTest
 		bool stopped = false;
 		EventAggregator.AddListener(ESlotEvent.SlotEventAllReelsStop, m => stopped = true);
 		Assert.True(EngineHost.RunUntil(() => stopped, 1f));
+		// One stop sound for the click, none for the reels it stopped.
+		Assert.Single(Object.FindObjectsOfType<GameSound>(), s => s.name == "reelSingleStop");
 		Assert.True(EngineHost.RunUntil(() => shown > 0, 3f));
 		Assert.Contains("\"lines\":20", server.Requests.Last(r => r.Path == "games/spin").Body);
 		Assert.Equal(new[] { 1, 2, 3 }, Rows(0));
@@ -153,6 +155,7 @@ public class SlotTests : GameTest
 		Assert.Equal(3, Paths.Count(p => p == "games/spin"));
 		Assert.Equal("0", control.freeSpinsCount.text);
 		Assert.Equal(0, SlotGame.current.free_spins);
+		Assert.Equal("60", DoubleButtonControl.current.winControl.winCountText.text);
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 3f));
 		Assert.True(EngineHost.RunUntil(() => Playing("backgroundNormal") != null && Playing("backgroundFreeSpins") == null, 2f));
 	}
@@ -211,8 +214,8 @@ public class SlotTests : GameTest
 		Assert.True(Active(Symbol(1, 1)));
 		Assert.False(Active(Symbol(1, 0)));
 		Assert.True(Active(Symbol(0, 2)));
-		// Reel 4 shifted its three new symbols in from the bottom.
-		Assert.Equal(new[] { 6, 5, 4 }, Rows(4));
+		// Reel 4 ran down by its three new symbols, each coming in at the top.
+		Assert.Equal(new[] { 5, 4, 3 }, Rows(4));
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 6f));
 		Assert.False(Active(Symbol(2, 1)));
 		Spin();
