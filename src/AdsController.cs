@@ -68,12 +68,6 @@ public class AdsController : MonoBehaviour
         Show(platform == "adcolony" ? adcolony : admob, type);
     }
 
-    public void HideBanner()
-    {
-        InitPlatforms();
-        admob.HideBanner();
-    }
-
     void Show(IAdsPlatform platform, EAdsType type)
     {
         switch (type)

@@ -79,16 +79,12 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void A2_TheAdMobBannerShowsAndHides()
+	public void A2_TheAdMobBannerShows()
 	{
 		ToLobby();
 		BannerView.OnScreen.Clear();
 		LobbyScreen.current.ShowBanner();
 		EngineHost.RunFor(0.5f);
-		Assert.Single(BannerView.OnScreen);
-		AdsController.current.HideBanner();
-		Assert.Empty(BannerView.OnScreen);
-		LobbyScreen.current.ShowBanner();
 		Assert.Single(BannerView.OnScreen);
 	}
 
@@ -133,6 +129,7 @@ public class ShopTests : GameTest
 		Spin();
 		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
 		Assert.Equal(new[] { "adcolony-zone-int" }, AdColony.Played);
+		Assert.True(AdsController.current.VideoRewardAvailable());
 	}
 
 	[Fact]

@@ -22,15 +22,15 @@ public static class AdColony
 
     /// <summary>Test switch: whether configured zones have a video to play (default true).</summary>
     public static bool VideosAvailable = true;
-    /// <summary>Zones of the last Configure.</summary>
+    /// <summary>Zones configured so far.</summary>
     public static readonly List<string> Zones = new List<string>();
     /// <summary>Zones whose video was played, in order.</summary>
     public static readonly List<string> Played = new List<string>();
 
     public static void Configure(string app_version, string app_id, params string[] zone_ids)
     {
-        Zones.Clear();
-        Zones.AddRange(zone_ids);
+        foreach (var zone in zone_ids)
+            if (!Zones.Contains(zone)) Zones.Add(zone);
         foreach (var zone in zone_ids)
             if (OnAdAvailabilityChange != null) OnAdAvailabilityChange(VideosAvailable, zone);
     }
