@@ -189,14 +189,7 @@ public class UIReel : MonoBehaviour
             if (win_list.Count == 0 && stop_position == 0)                // if we dont have symbols for current win
             {
                 stop_position = 1;
-                symbols_on_reel.Clear();
-                // Symbols are sorted by ascending y and walked from the top, so j++ gives the
-                // highest symbol key -1. With count 3 and delta (0,220), keys -1, 0 and 2 rest at
-                // +880, +660 and +220 from finish_pos.
-                int j = -1;
-                SortSymbols();
-                for (int z = symbols.Length - 1; z >= 0; z--)
-                    symbols_on_reel.Add(j++ , symbols[z]);
+                SetSymbolsOnReel();
                 reelMode = EReelMode.stop;                            // stopping the reel
             }
 
@@ -222,6 +215,18 @@ public class UIReel : MonoBehaviour
         currentSymbol.SetNormal(true);
     }
 
+    void SetSymbolsOnReel()
+    {
+        symbols_on_reel.Clear();
+        // Symbols are sorted by ascending y and walked from the top, so j++ gives the
+        // highest symbol key -1. With count 3 and delta (0,220), keys -1, 0 and 2 rest at
+        // +880, +660 and +220 from finish_pos.
+        int j = -1;
+        SortSymbols();
+        for (int z = symbols.Length - 1; z >= 0; z--)
+            symbols_on_reel.Add(j++ , symbols[z]);
+    }
+
     // SHIFT -->
     void OnShiftReel(EventMessage mes)
     {
@@ -239,11 +244,7 @@ public class UIReel : MonoBehaviour
         // stop.
         if (shift_list.Count == 0)
         {
-            symbols_on_reel.Clear();
-            int j = -1;
-            SortSymbols();
-            for (int z = symbols.Length - 1; z >= 0; z--)
-                symbols_on_reel.Add(j++, symbols[z]);
+            SetSymbolsOnReel();
             for (int z = 0; z < symbols_on_reel.Count; z++)
             {
                 KeyValuePair<int, UISymbol> symbol_pair = symbols_on_reel.ElementAt(z);

@@ -30,9 +30,10 @@ public static class AdColony
     public static void Configure(string app_version, string app_id, params string[] zone_ids)
     {
         foreach (var zone in zone_ids)
+        {
             if (!Zones.Contains(zone)) Zones.Add(zone);
-        foreach (var zone in zone_ids)
             if (OnAdAvailabilityChange != null) OnAdAvailabilityChange(VideosAvailable, zone);
+        }
     }
 
     public static void SetCustomID(string custom_id) { }
