@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterBonusGames()
+	static void RegisterBonusGames()
 	{
 		dialogBuilders[typeof(DialogBoxGame)] = BoxGame;
 		dialogBuilders[typeof(DialogCoinGame)] = CoinGame;
@@ -86,8 +86,8 @@ public static partial class Scenes
 	{
 		Mach3Dialog dialog = go.GetComponent<Mach3Dialog>();
 		GameObject result = Child(go, "WonResultDialog");
-		dialog.wonResultDialog = Window(result, dialog, Child(result, "Minute").AddComponent<UIButton>(), "OnMinuteClick",
-			Child(result, "Collect").AddComponent<UIButton>(), "OnCollectClick");
+		dialog.wonResultDialog = Window(result, dialog, Button(result, "Minute", null, null), "OnMinuteClick",
+			Button(result, "Collect", null, null), "OnCollectClick");
 		Add<UIMatchDesk>(Child(go, "MatchDesk"));
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterLobbyParts()
+	static void RegisterLobbyParts()
 	{
 		EngineHost.RegisterScene("museum", Museum);
 		dialogBuilders[typeof(MapDialog)] = Map;

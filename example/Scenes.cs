@@ -25,13 +25,6 @@ public static partial class Scenes
 		RegisterDialogs();
 	}
 
-	// Each part of the game registers its scenes and dialog builders in its own file.
-	static partial void RegisterLobbyParts();
-	static partial void RegisterSlot();
-	static partial void RegisterSlotParts();
-	static partial void RegisterBonusGames();
-	static partial void RegisterShop();
-
 	/// <summary>Builds the insides of a dialog's prefab beyond what Wire gives it.</summary>
 	static readonly Dictionary<Type, Action<GameObject>> dialogBuilders = new Dictionary<Type, Action<GameObject>>();
 

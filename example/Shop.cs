@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterShop()
+	static void RegisterShop()
 	{
 		dialogBuilders[typeof(BuyDialog)] = go =>
 		{

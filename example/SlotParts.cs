@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterSlotParts()
+	static void RegisterSlotParts()
 	{
 		dialogBuilders[typeof(ArtefactDialog)] = go => Button(go, "CloseButton", go.GetComponent<ArtefactDialog>(), "HideDialog");
 		dialogBuilders[typeof(RateUsDialog)] = go =>

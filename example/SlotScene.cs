@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void RegisterSlot()
+	static void RegisterSlot()
 	{
 		EngineHost.RegisterScene("slot", Slot);
 		for (int id = 1; id <= 5; id++)

@@ -44,9 +44,15 @@ public abstract class GameTest : IDisposable
 	protected void ToSlot(params string[] dataDirs)
 	{
 		ToLobby(dataDirs);
-		LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 1).gameObject.SendMessage("OnClick");
+		Item(1).gameObject.SendMessage("OnClick");
 		Dialog<LoadGameDialog>().OnLoadClick();
 		Assert.True(EngineHost.RunUntil(SlotShown));
+	}
+
+	/// <summary>The lobby ring's item of that machine.</summary>
+	protected static LobbyGameItem Item(int gameId)
+	{
+		return LobbyGameSelector.instance.itemsList.Single(i => !i.isOtherGames && i.game_id == gameId);
 	}
 
 	protected static bool LobbyShown()

@@ -5,11 +5,6 @@ using Xunit;
 
 public class LobbyTests : GameTest
 {
-	static LobbyGameItem Item(int gameId)
-	{
-		return LobbyGameSelector.instance.itemsList.Single(i => !i.isOtherGames && i.game_id == gameId);
-	}
-
 	static LobbyGameItem OtherGamesItem(int id)
 	{
 		return LobbyGameSelector.instance.itemsList.Single(i => i.isOtherGames && i.other_games_id == id);

@@ -145,7 +145,7 @@ public class SlotPartsTests : GameTest
 		Assert.Equal(new[] { "5", "10", "20" }, boost.costTexts.Select(t => t.text));
 		Assert.Equal(new[] { "10", "25", "50" }, boost.valueTexts.Select(t => t.text));
 		UIButton open = boost.GetComponentsInChildren<UIButton>().Single(b => b.name == "BoostButton");
-		Click(boost, "BoostButton");
+		Click(open);
 		Assert.True(boost.panelBoost.gameObject.activeSelf);
 		Click(boost, "Buy2");
 		Assert.True(EngineHost.RunUntil(() => !open.isEnabled, 5f));
@@ -157,7 +157,7 @@ public class SlotPartsTests : GameTest
 		Assert.True(EngineHost.RunUntil(SpinDone, 10f));
 		Assert.True(open.isEnabled);
 		Assert.False(boost.iconBoost.gameObject.activeSelf);
-		Click(boost, "BoostButton");
+		Click(open);
 		EngineHost.RunFor(0.6f);
 		Click(boost, "Buy3");
 		Assert.Equal("TEXT_HEADER_OUT_OF_GEMS", Dialog<MoneyFinishDialog>().header.key);

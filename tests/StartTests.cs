@@ -15,7 +15,7 @@ public class StartTests : GameTest
 			Paths.Take(5));
 		Assert.Contains("token-push-project", server.Requests[0].Body);
 		Assert.Equal(5, Game.current.gameList.Count);
-		LobbyGameItem locked = LobbyGameSelector.instance.itemsList.Single(i => i.game_id == 5);
+		LobbyGameItem locked = Item(5);
 		Assert.Equal("Olympus", locked.info.game_name);
 		Assert.False(locked.info.isUnlocked);
 		Assert.Equal(5000, Player.current.money1);
