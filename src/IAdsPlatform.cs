@@ -8,7 +8,6 @@ public interface IAdsPlatform
     void ShowVideoInterstitial();
     void ShowRewardVideo();
     void ShowBanner();
-    void HideBanner();
     bool StillShow();
     bool WasShow();
     bool HaveRewardVideo();

@@ -4,7 +4,6 @@
 /// </summary>
 public class ReelStopScenario {
 
-	public int reel_id;
 	public bool byStopButton = false;
 	public bool anticipationActive = false;
 	public bool canUseStopSingleSound = true;
@@ -20,7 +19,6 @@ public class ReelStopScenario {
 	float m_bounceStopImpositionPxl;
 
 	public ReelStopScenario(int reel_id) {
-		this.reel_id = reel_id;
 		SpinMode mode = SlotGame.CurrentSpinMode;
 		spinStopDelay = mode.spinStopDelay[reel_id];
 		m_bounceDuration = mode.bounceDuration;
