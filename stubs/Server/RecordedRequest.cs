@@ -11,10 +11,5 @@ namespace GameServerStandIn
             Path = path;
             Body = body;
         }
-
-        public override string ToString()
-        {
-            return Path + " " + Body;
-        }
     }
 }

@@ -40,7 +40,7 @@ namespace GameServerStandIn
             get { lock (sync) return new List<RecordedRequest>(requests); }
         }
 
-        public int Start()
+        public void Start()
         {
             for (int attempt = 0; ; attempt++)
             {
@@ -63,7 +63,7 @@ namespace GameServerStandIn
                 listener = candidate;
                 Url = "http://127.0.0.1:" + port + "/";
                 Task.Run(Loop);
-                return port;
+                return;
             }
         }
 

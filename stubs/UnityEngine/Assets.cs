@@ -133,7 +133,7 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute;
+        public bool loop;
         public bool playOnAwake = true;
         float m_Volume = 1f;
         [NonSerialized] bool playing;
@@ -158,13 +158,9 @@ namespace UnityEngine
         internal override void EngineDisable() => Stop();
     }
 
-    public class Renderer : Component
+    public sealed class SpriteRenderer : Component
     {
         public int sortingOrder;
-    }
-
-    public sealed class SpriteRenderer : Renderer
-    {
         public Sprite sprite;
     }
 

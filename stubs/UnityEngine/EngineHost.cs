@@ -265,24 +265,22 @@ namespace UnityEngine
         static void Disable(Component c)
         {
             if (c is MonoBehaviour mb) mb.StopAllCoroutines();
-            if (c is Behaviour b && b.enabledCalled)
-            {
-                b.enabledCalled = false;
-                b.EngineDisable();
-                if (b is MonoBehaviour m) Invoke(m.callbacks.OnDisable, m);
-            }
+            if (c is Behaviour b) CallDisable(b);
+        }
+
+        static void CallDisable(Behaviour b)
+        {
+            if (!b.enabledCalled) return;
+            b.enabledCalled = false;
+            b.EngineDisable();
+            if (b is MonoBehaviour m) Invoke(m.callbacks.OnDisable, m);
         }
 
         internal static void EnabledChanged(Behaviour b)
         {
             if (b.gameObject == null || b.destroyed) return;
             if (b.m_Enabled) { if (b.gameObject.activeInHierarchy) Awaken(b); }
-            else if (b.enabledCalled)
-            {
-                b.enabledCalled = false;
-                b.EngineDisable();
-                if (b is MonoBehaviour m) Invoke(m.callbacks.OnDisable, m);
-            }
+            else CallDisable(b);
         }
 
         // ---------------- destroy ----------------
@@ -487,11 +485,7 @@ namespace UnityEngine
             return As(asset, type);
         }
 
-        internal static Object As(Object asset, Type type)
-        {
-            if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-            return type.IsInstanceOfType(asset) ? asset : null;
-        }
+        internal static Object As(Object asset, Type type) => type.IsInstanceOfType(asset) ? asset : null;
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }

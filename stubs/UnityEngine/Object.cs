@@ -42,26 +42,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Cloner.Clone(original, t => { t.position = position; t.rotation = rotation; });
 
-        /// <summary>Objects on GameObjects active in the scene (no prefabs, no inactive ones), in creation order.</summary>
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var found = new List<Object>();
-            foreach (GameObject go in EngineHost.objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) found.Add(go);
-                found.AddRange(go.components.Where(type.IsInstanceOfType));
-            }
-            return found.ToArray();
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-
-        internal Object CloneRaw()
-        {
-            var copy = (Object)MemberwiseClone();
-            copy.id = ++nextId;
-            return copy;
-        }
+        /// <summary>Components on GameObjects active in the scene (no prefabs, no inactive ones), in creation order.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+            => EngineHost.objects.ToArray().Where(go => !go.destroyed && go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
     }
 
     /// <summary>Instantiate: copies a hierarchy and its serialized fields the way Unity's serializer does.</summary>
@@ -72,13 +55,7 @@ namespace UnityEngine
         internal static T Clone<T>(T original, Action<Transform> place) where T : Object
         {
             if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = original.CloneRaw();
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(source, map);
             foreach (var pair in map.ToArray())

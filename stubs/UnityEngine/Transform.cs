@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: Transform (hierarchy, local and world placement) and RectTransform.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -50,8 +49,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
-        /// <summary>Setting parent keeps the world placement, like SetParent(p, true).</summary>
-        public Transform parent { get => m_Parent; set => SetParent(value, true); }
+        public Transform parent => m_Parent;
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -78,8 +76,6 @@ namespace UnityEngine
             m_Parent = p;
             p?.children.Add(this);
         }
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         internal virtual void CopyFrom(Transform t)
         {

@@ -18,7 +18,7 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize SmartBanner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class AdFailedToLoadEventArgs : EventArgs { }
 
@@ -35,7 +35,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            AdEventPump.Post(() =>
+            CallbackPump.Post(() =>
             {
                 if (destroyed) return;
                 if (string.IsNullOrEmpty(adUnitId))
@@ -70,10 +70,10 @@ namespace GoogleMobileAds.Api
             if (!IsLoaded()) return;
             loaded = false;
             ShownCount++;
-            AdEventPump.Post(() =>
+            CallbackPump.Post(() =>
             {
                 if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-                AdEventPump.Post(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+                CallbackPump.Post(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
             });
         }
 
@@ -99,32 +99,5 @@ namespace GoogleMobileAds.Api
             OnScreen.Remove(this);
             if (loaded && !hidden && !destroyed) OnScreen.Add(this);
         }
-    }
-
-    /// <summary>Runs posted ad callbacks on the next frame (a callback posted while running waits for the frame after).</summary>
-    internal class AdEventPump : MonoBehaviour
-    {
-        static AdEventPump instance;
-        static readonly List<Action> pending = new List<Action>();
-
-        internal static void Post(Action callback)
-        {
-            if (instance == null)
-            {
-                var go = new GameObject("AdEventPump");
-                instance = go.AddComponent<AdEventPump>();
-                DontDestroyOnLoad(go);
-            }
-            pending.Add(callback);
-        }
-
-        void Update()
-        {
-            var now = pending.ToArray();
-            pending.Clear();
-            foreach (var callback in now) callback();
-        }
-
-        void OnDestroy() { pending.Clear(); }
     }
 }

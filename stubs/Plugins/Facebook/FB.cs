@@ -9,7 +9,7 @@ namespace Facebook
     public delegate void FacebookDelegate(FBResult result);
 }
 
-public enum HttpMethod { GET, POST, DELETE }
+public enum HttpMethod { POST }
 
 public class FBResult
 {
@@ -20,7 +20,7 @@ public class FBResult
 
 public static class FB
 {
-    public class ApiCall { public string Query; public HttpMethod Method; public Dictionary<string, string> FormData; }
+    public class ApiCall { public HttpMethod Method; public Dictionary<string, string> FormData; }
 
     /// <summary>Every FB.API call, in order (for tests).</summary>
     public static readonly List<ApiCall> ApiCalls = new List<ApiCall>();
@@ -46,8 +46,8 @@ public static class FB
             if (callback != null) callback(new FBResult(null, "FB.Login called before FB.Init"));
             return;
         }
-        foreach (var p in (scope ?? "").Split(','))
-            if (p.Trim().Length > 0 && !Permissions.Contains(p.Trim())) Permissions.Add(p.Trim());
+        foreach (var p in (scope ?? "").Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries))
+            if (!Permissions.Contains(p)) Permissions.Add(p);
         IsLoggedIn = true;
         UserId = "fb-user-1";
         AccessToken = "fb-token-" + (++logins);
@@ -67,16 +67,16 @@ public static class FB
 
     public static void API(string query, HttpMethod method, Facebook.FacebookDelegate callback = null, Dictionary<string, string> formData = null)
     {
-        ApiCalls.Add(new ApiCall { Query = query, Method = method, FormData = formData });
+        ApiCalls.Add(new ApiCall { Method = method, FormData = formData });
         FBResult result;
         if (!IsLoggedIn)
             result = new FBResult(null, "An active access token must be used to query information about the current user.");
-        else if (query.StartsWith("me/permissions") || query.StartsWith("/me/permissions"))
+        else if (query.StartsWith("me/permissions"))
         {
             var asked = query.Substring(query.IndexOf("permissions") + "permissions".Length).Trim('/');
             var data = new List<Dictionary<string, string>>();
             foreach (var p in Permissions)
-                if (asked.Length == 0 || asked == p) data.Add(new Dictionary<string, string> { { "permission", p }, { "status", "granted" } });
+                if (asked == p) data.Add(new Dictionary<string, string> { { "permission", p }, { "status", "granted" } });
             result = new FBResult(JsonSerializer.Serialize(new Dictionary<string, object> { { "data", data } }));
         }
         else

@@ -38,11 +38,11 @@ public static class Localization
 		return vals[0];
 	}
 
-	/// <summary>(Re)reads the table; false when there is no "Localization" resource.</summary>
-	public static bool Reload()
+	/// <summary>(Re)reads the table; none without a "Localization" resource.</summary>
+	static void Reload()
 	{
 		TextAsset asset = Resources.Load<TextAsset>("Localization");
-		if (asset == null) { mDictionary = null; return false; }
+		if (asset == null) { mDictionary = null; return; }
 		mDictionary = new Dictionary<string, string[]>();
 		mLanguages = new string[0];
 		bool header = true;
@@ -58,7 +58,6 @@ public static class Localization
 			mDictionary[key] = fields.ConvertAll(f => f.Replace("\\n", "\n")).ToArray();
 		}
 		SelectColumn();
-		return true;
 	}
 
 	static void SelectColumn()

@@ -78,19 +78,18 @@ public class EventDelegate
 	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-	public bool Execute()
+	public void Execute()
 	{
-		if (mCallback != null) { mCallback(); return true; }
-		if (target == null || string.IsNullOrEmpty(methodName)) return false;
+		if (mCallback != null) { mCallback(); return; }
+		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		object[] args = parameters == null ? null : Array.ConvertAll(parameters, p => (object)p.obj);
 		Type[] types = args == null ? Type.EmptyTypes : Array.ConvertAll(args, a => a.GetType());
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
 			MethodInfo mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public |
 				BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, types, null);
-			if (mi != null) { mi.Invoke(target, args); return true; }
+			if (mi != null) { mi.Invoke(target, args); return; }
 		}
-		return false;
 	}
 
 	public static void Execute(List<EventDelegate> list)

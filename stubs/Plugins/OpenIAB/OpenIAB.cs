@@ -7,9 +7,9 @@ using System.Text.Json;
 
 namespace OnePF
 {
-    public enum OptionsVerifyMode { VERIFY_EVERYTHING = 0, VERIFY_SKIP = 1, VERIFY_ONLY_KNOWN = 2 }
+    public enum OptionsVerifyMode { VERIFY_EVERYTHING = 0, VERIFY_SKIP = 1 }
 
-    public enum SearchStrategy { INSTALLER = 0, BEST_FIT = 1, INSTALLER_THEN_BEST_FIT = 2 }
+    public enum SearchStrategy { INSTALLER = 0, INSTALLER_THEN_BEST_FIT = 2 }
 
     public class Options
     {
@@ -55,19 +55,19 @@ namespace OnePF
         public static void init(Options options)
         {
             OpenIAB.options = options;
-            OpenIABEventManager.Post(() => OpenIABEventManager.RaiseBillingSupported());
+            CallbackPump.Post(() => OpenIABEventManager.RaiseBillingSupported());
         }
 
         public static void purchaseProduct(string sku, string developerPayload = "")
         {
             if (options == null)
             {
-                OpenIABEventManager.Post(() => OpenIABEventManager.RaisePurchaseFailed(-1000, "Billing is not initialized"));
+                CallbackPump.Post(() => OpenIABEventManager.RaisePurchaseFailed(-1000, "Billing is not initialized"));
                 return;
             }
             if (!PayPurchases)
             {
-                OpenIABEventManager.Post(() => OpenIABEventManager.RaisePurchaseFailed(-1005, "User canceled"));
+                CallbackPump.Post(() => OpenIABEventManager.RaisePurchaseFailed(-1005, "User canceled"));
                 return;
             }
             int n = ++orders;
@@ -77,13 +77,13 @@ namespace OnePF
                 { "purchaseState", 0 }, { "developerPayload", developerPayload }, { "purchaseToken", p.Token } });
             p.Signature = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(p.OriginalJson)));
             Owned.Add(p);
-            OpenIABEventManager.Post(() => OpenIABEventManager.RaisePurchaseSucceeded(p));
+            CallbackPump.Post(() => OpenIABEventManager.RaisePurchaseSucceeded(p));
         }
 
         public static void queryInventory()
         {
             var inventory = new Inventory(Owned);
-            OpenIABEventManager.Post(() => OpenIABEventManager.RaiseQueryInventorySucceeded(inventory));
+            CallbackPump.Post(() => OpenIABEventManager.RaiseQueryInventorySucceeded(inventory));
         }
 
         public static void consumeProduct(Purchase purchase)
@@ -91,21 +91,20 @@ namespace OnePF
             int i = Owned.FindIndex(p => p.Token == purchase.Token);
             if (i < 0)
             {
-                OpenIABEventManager.Post(() => OpenIABEventManager.RaiseConsumePurchaseFailed("Item not owned: " + purchase.Sku));
+                CallbackPump.Post(() => OpenIABEventManager.RaiseConsumePurchaseFailed("Item not owned: " + purchase.Sku));
                 return;
             }
             Owned.RemoveAt(i);
-            OpenIABEventManager.Post(() => OpenIABEventManager.RaiseConsumePurchaseSucceeded(purchase));
+            CallbackPump.Post(() => OpenIABEventManager.RaiseConsumePurchaseSucceeded(purchase));
         }
 
-        /// <summary>For tests: unpaid again, empty store, not initialised, no pending events.</summary>
+        /// <summary>For tests: unpaid again, empty store, not initialised.</summary>
         public static void ResetStandIn()
         {
             PayPurchases = false;
             Owned.Clear();
             options = null;
             orders = 0;
-            OpenIABEventManager.ClearPending();
         }
     }
 }
