@@ -118,6 +118,9 @@ public class DoubleButtonControl : MonoBehaviour
 	
 	public void OnClick()
 	{
+		// A press while a result is on show, or after the game has ended, reveals nothing.
+		if (pause || !doubleProcess)
+			return;
 		pause = true;	
         // The result comes from the server list, not from the colour showing at the time of the
         // press.

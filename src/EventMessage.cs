@@ -240,6 +240,7 @@ public class MessageShare : EventMessage {
 	/// replace placeholders in the localized title.
 	/// </summary>
 	public MessageShare(EShareType shareType, string level, string coins) {
+		this.shareType = shareType;
 		switch(shareType) {
 			case EShareType.levelUp:
 				this.title = Localization.Get("TEXT_SHARE_1").Replace("&level_value", level).Replace("&coins_value", coins);

@@ -22,7 +22,7 @@ public class ExtraShopDialog : DialogBase
 
 	public override void Init(Dictionary<string, object> parameters)
 	{
-		// These subscriptions are never removed here, so they live on after the dialog closes.
+		// Removed again in OnDestroyDialog.
 		Player.OnExtraWildChange += OnExtraWildChange;
 		Player.OnExtraBonusChange += OnExtraBonusChange;
 		Player.OnExtraScatterChange += OnExtraScatterChange;
@@ -75,5 +75,8 @@ public class ExtraShopDialog : DialogBase
 	}
 	public override void OnDestroyDialog()
 	{
+		Player.OnExtraWildChange -= OnExtraWildChange;
+		Player.OnExtraBonusChange -= OnExtraBonusChange;
+		Player.OnExtraScatterChange -= OnExtraScatterChange;
 	}
 }

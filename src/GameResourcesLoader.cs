@@ -53,7 +53,15 @@ public class GameResourcesLoader : MonoBehaviour
                 // served from the cache.
                 WWW www = WWW.LoadFromCacheOrDownload(info.url, 0);
                 yield return www;
-                info.OnLoadAction(www);
+                // A callback that throws must not stop the loads queued after it.
+                try
+                {
+                    info.OnLoadAction(www);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
                 // The WWW is disposed right after the callback returns, so the callback must take
                 // what it needs before then.
                 www.Dispose();

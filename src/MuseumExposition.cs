@@ -17,6 +17,8 @@ public class MuseumExposition : MonoBehaviour
     // RESET
     private void Reset()
     {
+        // Loads still running for the previous game would put its images here.
+        StopAllCoroutines();
         // A zero scale hides each image until Load sets it back to one.
         artifact1.transform.localScale = Vector2.zero;
         artifact2.transform.localScale = Vector2.zero;
@@ -48,8 +50,8 @@ public class MuseumExposition : MonoBehaviour
     {
         Reset();
         expositionTitle.text = Localization.Get("MUSEUM_GAME_TITLE_" + id);        
-        // All four load once artefacts_level reaches id * 4. Otherwise artefacts_level % 4 are
-        // shown: level 6 with id 2 shows two.
+        // All four load once artefacts_level reaches id * 4. Otherwise those past the game's
+        // start level (id - 1) * 4 are shown: level 6 with id 2 shows two, with id 3 none.
         if (id * 4 <= Player.current.artefacts_level)
         {
             StartCoroutine(this.Load(artifact1, id + "_01"));
@@ -60,7 +62,7 @@ public class MuseumExposition : MonoBehaviour
         }
         else
         {
-            int i = Player.current.artefacts_level % 4;
+            int i = Player.current.artefacts_level - (id - 1) * 4;
 
             // Post-decrement: when i starts at 2, only _01 and _02 load.
             if (i-- > 0)

@@ -54,9 +54,9 @@ public class OtherGamesDialog : DialogBase {
 
 		blankItem.gameObject.SetActive(false);
 
-		// Half the item count, rounded down, times 190; 12 games give 6 * 190 = 1140 and maxOffset
-		// 1140 - 880 = 260. A negative maxOffset means the content needs no paging.
-		contentWidth = Mathf.FloorToInt(infoList.Count/2f) * 190;
+		// Half the item count, rounded up, times 190; 11 or 12 games give 6 * 190 = 1140 and
+		// maxOffset 1140 - 880 = 260. A negative maxOffset means the content needs no paging.
+		contentWidth = Mathf.CeilToInt(infoList.Count/2f) * 190;
 		maxOffset = contentWidth - 880; 
 	}
 
@@ -81,7 +81,7 @@ public class OtherGamesDialog : DialogBase {
 
 	void RecalcOffsetTest() {
 		var allItems = scroll.GetComponentsInChildren<OtherGamesDialogItem>();
-		contentWidth = Mathf.FloorToInt(allItems.Length/2f) * 190;
+		contentWidth = Mathf.CeilToInt(allItems.Length/2f) * 190;
 		maxOffset = contentWidth - 880; 
 	}
 

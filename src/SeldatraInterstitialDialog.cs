@@ -48,6 +48,7 @@ public class SeldatraInterstitialDialog : DialogBase {
                 onInterstitialLoadFiled();
             Destroy(gameObject);
         }
+        www.Dispose();
     }
 
     private void Show() {
@@ -57,13 +58,13 @@ public class SeldatraInterstitialDialog : DialogBase {
     }
 
     public override bool OnBackPress() {
-        HideDialog();
+        CloseInterstitial();
         return false;
     }
 
     /// <summary>
     /// Opens the link first, then closes. onInterstitialClosed fires both here and on a plain
-    /// close.
+    /// close or the back key.
     /// </summary>
     public void OnClickDelegate() {
         Application.OpenURL(url);

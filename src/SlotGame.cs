@@ -293,14 +293,14 @@ public class SlotGame : MonoBehaviour {
 			if(data.fields.ContainsKey("config")) {
 				ParseGameConfig(data.ToJSON("config"));
 			}
-			// Both tests check the same key; a config reply is also handled as a state reply.
-			if(data.fields.ContainsKey("config") && data.fields.ContainsKey("config")) {
+			// A reply that also holds the state is handled as a state reply.
+			if(data.fields.ContainsKey("config") && data.fields.ContainsKey("state")) {
 				OnGetGameState(result);
 				return;
 			}
 		}
-		// Reached on failure or when the reply lacks config; falls back to a separate state
-		// request.
+		// Reached on failure or when the reply lacks config or state; falls back to a separate
+		// state request.
 		GetGameState();
 	}
 

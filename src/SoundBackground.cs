@@ -29,7 +29,7 @@ public class SoundBackground : MonoBehaviour
         if (!GameSettings.MusicEnable)
         {
             audio.Pause();
-            audio.enabled = true;
+            audio.enabled = false;
         }
     }
 
@@ -140,10 +140,14 @@ public class SoundBackground : MonoBehaviour
         }
         else
         {
-            // A track already playing keeps its volume and position.
+            // A track already playing keeps its position; one still fading out fades back in.
             if (!audio.isPlaying)
             {
                 audio.Play();
+                FadeIn(0.3f);
+            }
+            else if (faded)
+            {
                 FadeIn(0.3f);
             }
         }

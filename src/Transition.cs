@@ -34,6 +34,8 @@ public class Transition : MonoBehaviour {
 		// The colliders block input at once, before the coroutine's fade-out finishes.
 		current.boxCollider2D.enabled = _active;
 		current.boxCollider.enabled = _active;
+		// A hide still waiting out its fade must not undo a later show.
+		current.StopAllCoroutines();
 		current.StartCoroutine(current.SetTransition(_active));
 		if(_active)
 		{

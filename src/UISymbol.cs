@@ -33,9 +33,11 @@ public class UISymbol : MonoBehaviour
             return;
         
 		isActive = false;
-		// The pivot is copied from the normal sprite so that swapping sprites does not shift the
-		// symbol.
-		spriteSymbol.GetComponent<RectTransform>().pivot = symbol.normalSprite.pivot;
+		// The pivot is copied from the normal sprite (in pixels, so divided by its size) so that
+		// swapping sprites does not shift the symbol.
+		RectTransform rectTransform = spriteSymbol.GetComponent<RectTransform>();
+		if (rectTransform != null)
+			rectTransform.pivot = new Vector2(symbol.normalSprite.pivot.x / symbol.normalSprite.rect.width, symbol.normalSprite.pivot.y / symbol.normalSprite.rect.height);
 		if(spriteSymbol.sprite != symbol.normalSprite)
 		{
 			spriteSymbol.sprite = symbol.normalSprite;

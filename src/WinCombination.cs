@@ -24,9 +24,9 @@ public class WinCombination
 		win_symbol = json.ToInt("symbol");
 		win_symbols = json.ToArray<int[]>("pos");
 		multiplier = json.ToInt("multiplier");
-        // Indexes symbols directly, so an unknown symbol id throws here before
-        // GetCombinationTime's key check.
-        animationFrame = SlotGame.current.symbols[win_symbol].activeFrameType;
+        // A symbol id the pack lacks (such as the free-spins symbol 0) keeps no animation frame.
+        if (SlotGame.current.symbols.ContainsKey(win_symbol))
+            animationFrame = SlotGame.current.symbols[win_symbol].activeFrameType;
 		this.winResultInt = winResultInt;
 		playingTime = GetCombinationTime();
 	}

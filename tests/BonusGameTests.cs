@@ -219,6 +219,9 @@ public class BonusGameTests : GameTest
 		PressDouble();
 		Assert.Equal("100", ShownWin());
 		Assert.Equal(5080, Player.current.money1);
+		// A press while the result is on show reveals nothing.
+		PressDouble();
+		Assert.Equal(5080, Player.current.money1);
 		EngineHost.RunFor(1.1f);
 		PressDouble();
 		Assert.Equal("", ShownWin());

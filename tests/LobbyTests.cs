@@ -192,6 +192,12 @@ public class LobbyTests : GameTest
 		Assert.Equal(new Vector3(0, -84, 0), second.transform.localPosition);
 		Assert.Equal(new Vector3(-1280, -84, 0), first.transform.localPosition);
 
+		// Game 3 starts past level 8: none of its artefacts.
+		museum.items[2].gameObject.SendMessage("OnClick");
+		EngineHost.RunFor(0.5f);
+		Assert.Equal("The Dragon's Lair", first.expositionTitle.text);
+		Assert.Equal(0, Shown(first));
+
 		museum.OnNextClick();
 		EngineHost.RunFor(2f);
 		Assert.Equal(-545f, museum.scrollItems.transform.localPosition.x);
@@ -224,6 +230,17 @@ public class LobbyTests : GameTest
 		OtherGamesItem(1).gameObject.SendMessage("OnClick");
 		Assert.All(Dialog<OtherGamesDialog>().scroll.GetComponentsInChildren<OtherGamesDialogItem>(), r => Assert.Equal(1, r.icon.mainTexture.width));
 		Assert.Equal(1, Paths.Count(p => p == "other_games/solitaire.png"));
+	}
+
+	[Fact]
+	public void AnOddOtherGamesListPagesToItsLastColumn()
+	{
+		ToLobby("lobby_other_games");
+		OtherGamesItem(1).gameObject.SendMessage("OnClick");
+		OtherGamesDialog dialog = Dialog<OtherGamesDialog>();
+		// 11 games two to a column: six columns of 190, 260 past the 880 in view.
+		dialog.OnNextListClick();
+		Assert.Equal(new Vector3(-260, 0, 0), dialog.scroll.GetComponent<SpringPanel>().target);
 	}
 
 	[Fact]
@@ -271,6 +288,21 @@ public class LobbyTests : GameTest
 		ScreenBase.currentScreen.OnMenuClick();
 		Dialog<MenuDialog>().OnLobbyClick();
 		Assert.True(EngineHost.RunUntil(LobbyShown));
+	}
+
+	[Fact]
+	public void LeavingAMachineAsItOpensBringsTheLobbysMusicBack()
+	{
+		ToSlot();
+		// The lobby's track is still fading out.
+		AudioSource music = Object.FindObjectsOfType<SoundBackground>().Single().GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
+		ScreenBase.currentScreen.OnMenuClick();
+		Dialog<MenuDialog>().OnLobbyClick();
+		Assert.True(EngineHost.RunUntil(LobbyShown));
+		EngineHost.RunFor(1f);
+		Assert.True(music.isPlaying);
+		Assert.Equal(1f, music.volume);
 	}
 
 	[Fact]

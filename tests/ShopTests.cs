@@ -93,12 +93,17 @@ public class ShopTests : GameTest
 	{
 		ToSlot("shop_extra");
 		Click(Object.FindObjectsOfType<ExtraSymbolsControl>().Single(), "AddButton");
+		ExtraShopDialog closed = Dialog<ExtraShopDialog>();
+		closed.HideDialog();
+		EngineHost.RunFor(1f);
+		Click(Object.FindObjectsOfType<ExtraSymbolsControl>().Single(), "AddButton");
 		ExtraShopDialog shop = Dialog<ExtraShopDialog>();
 		Assert.Equal(new[] { "2", "1", "0" }, new[] { shop.scatterCountText.text, shop.wildCountText.text, shop.bonusCountText.text });
 		Assert.Equal("$0.99", shop.wildCostText.text);
 		OpenIAB.PayPurchases = true;
 		shop.OnWildBuyClick();
 		Assert.True(EngineHost.RunUntil(() => shop.wildCountText.text == "6", 5f));
+		Assert.Equal("1", closed.wildCountText.text);
 		Assert.Contains("wild_1", server.Requests.Single(r => r.Path == "payments/google_process").Body);
 	}
 
@@ -132,8 +137,8 @@ public class ShopTests : GameTest
 		Assert.True(AdsController.current.VideoRewardAvailable());
 	}
 
-	[Fact]
-	public void WithoutAnAdMobAdTheOwnInterstitialShowsADirectBannerThatLeadsToTheStore()
+	/// <summary>A spin without an AdMob ad: the own interstitial, loaded and on show.</summary>
+	SeldatraInterstitialDialog OwnInterstitial()
 	{
 		ToSlot("shop_ads");
 		Game.current.AdMobInterstitialID = "";
@@ -141,11 +146,31 @@ public class ShopTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => Dialog<SeldatraInterstitialDialog>() != null, 5f));
 		SeldatraInterstitialDialog ad = Dialog<SeldatraInterstitialDialog>();
 		Assert.True(EngineHost.RunUntil(() => ad.interstitial_texture.mainTexture != null, 5f));
-		Assert.Equal(32, ad.interstitial_texture.mainTexture.width);
 		EngineHost.RunFor(1f);
+		return ad;
+	}
+
+	[Fact]
+	public void WithoutAnAdMobAdTheOwnInterstitialShowsADirectBannerThatLeadsToTheStore()
+	{
+		SeldatraInterstitialDialog ad = OwnInterstitial();
+		Assert.Equal(32, ad.interstitial_texture.mainTexture.width);
 		Assert.True(EventAggregator.current.queueIsPaused);
 		ad.OnClickDelegate();
 		Assert.Equal(new[] { "market://details?id=com.example.mahjong" }, EngineHost.OpenedUrls);
 		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
+	}
+
+	[Fact]
+	public void TheBackKeyClosesTheOwnInterstitialAndReportsItClosed()
+	{
+		OwnInterstitial();
+		int closed = 0;
+		SeldatraInterstitialDialog.onInterstitialClosed = () => closed++;
+		EngineHost.PressKey(KeyCode.Escape);
+		Assert.True(EngineHost.RunUntil(SpinDone, 5f));
+		SeldatraInterstitialDialog.onInterstitialClosed = null;
+		Assert.Equal(1, closed);
+		Assert.Empty(EngineHost.OpenedUrls);
 	}
 }

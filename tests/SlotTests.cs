@@ -64,6 +64,8 @@ public class SlotTests : GameTest
 		Spin();
 		Assert.False(EventAggregator.current.queueIsRuning);
 		Assert.Equal("", DoubleButtonControl.current.winControl.winCountText.text);
+		// Back to normal, a symbol takes its sprite's pivot, normalized: the blank sprites' centre.
+		Assert.All(Object.FindObjectsOfType<UISymbol>(), s => Assert.Equal(new Vector2(0.5f, 0.5f), s.GetComponentInChildren<SpriteRenderer>().GetComponent<RectTransform>().pivot));
 	}
 
 	static void Click(string control, string button)
@@ -144,6 +146,7 @@ public class SlotTests : GameTest
 		ToSlot("slot_freespins");
 		int finished = 0;
 		EventAggregator.AddListener(ESlotEvent.SlotEventFinishFreeSpins, m => finished++);
+		// The first spin's combination has symbol 13, which the machine's pack lacks.
 		Spin();
 		FreeSpinsControl control = Object.FindObjectsOfType<FreeSpinsControl>()[0];
 		Assert.True(EngineHost.RunUntil(() => control.freeSpinsCount.text == "2", 10f));
@@ -192,8 +195,9 @@ public class SlotTests : GameTest
 		Assert.Contains("bonus/levelup_collect", Paths);
 		Assert.Equal(6000, Player.current.money1);
 		Assert.Equal(4, Player.current.level);
-		// The new config adds a 25-line step.
+		// The new config adds a 25-line step; a config without state fetches the state too.
 		Assert.True(EngineHost.RunUntil(() => UISpinButton.current.button.isEnabled, 5f));
+		Assert.Contains("games/state", Paths);
 		Click("LinesControl", "Plus");
 		Assert.Equal(25, SlotGame.current.lines);
 	}

@@ -19,6 +19,10 @@ public class StartTests : GameTest
 		Assert.Equal("Olympus", locked.info.game_name);
 		Assert.False(locked.info.isUnlocked);
 		Assert.Equal(5000, Player.current.money1);
+		// The next load's cover, shown while the lobby's is still fading, stays up.
+		Transition.Set(true);
+		EngineHost.RunFor(0.6f);
+		Assert.True(Transition.isActive());
 	}
 
 	[Fact]
