@@ -97,6 +97,7 @@ public class AdsAdMob : IAdsPlatform
 
 	public void HideBanner()
 	{
+		isBannerShowed = false;
 		GoogleAdsManager.current.HideBanner();
 	}
 

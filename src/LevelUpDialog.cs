@@ -38,14 +38,14 @@ public class LevelUpDialog : DialogBase
 
         Soomla.Profile.Provider provider = SocialManager.current.GetCurrentProvider();
         // With no social provider the share toggle is hidden; once the player has declined sharing
-        // more than 3 times it is also switched off.
+        // more than 3 times it is switched off.
+        if (PlayerPrefs.GetInt("SHARE_COUNT", 0) > 3)
+        {
+            toggleSocial.value = false;
+        }
         if (provider == null )
         {
             toggleSocial.gameObject.SetActive(false);
-            if (PlayerPrefs.GetInt("SHARE_COUNT", 0) > 3)
-            {
-                toggleSocial.value = false;
-            }
         }
         else
         {

@@ -29,7 +29,7 @@ public class MatchItem {
 	public void GenerateUIItem(Vector2 pos, Transform parent, Sprite sprite)
 	{
 		uiitem = NGUITools.AddChild<UIMatchItem>(parent.gameObject);
-		uiitem.transform.localScale = Vector2.one;
+		uiitem.transform.localScale = Vector3.one;
 		uiitem.item = this;
 		UI2DSprite sp = uiitem.gameObject.GetComponent<UI2DSprite>();
 		sp.sprite2D = sprite;
@@ -113,8 +113,7 @@ public class MatchItem {
 		{
 		}
 		OnEndTween();
-		// This destroys only the UIMatchItem component, not its GameObject.
-		UnityEngine.Object.Destroy(uiitem);
+		UnityEngine.Object.Destroy(uiitem.gameObject);
 	}
 
 	/// <summary>

@@ -247,11 +247,11 @@ public class MessageSpinResult : EventMessage
                 // reaches symbols_count hits, anticipation is built from that reel. For example,
                 // with symbolsCount 2 and one scatter on each of reels 0 and 1, anticipation
                 // starts at reel 1. Note that symbols is then narrowed to only the qualifying ids.
-                symbols.AddRange(winResultInt[i].Where(symb => symbols_ids.Contains(symb)));
+                symbols.AddRange(winResultInt[anticipationReels[i]].Where(symb => symbols_ids.Contains(symb)));
                 if (symbols.GroupBy(x => x).Where(x => x.Count() >= symbols_count).Count() > 0)
                 {
                     symbols = symbols.GroupBy(x => x).Where(x => x.Count() >= symbols_count).Select(x => x.Key).ToList();
-                    BuildAnticipation(i, symbols);
+                    BuildAnticipation(anticipationReels[i], symbols);
                 }
             }
 		}

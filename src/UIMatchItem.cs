@@ -90,6 +90,6 @@ public class UIMatchItem : MonoBehaviour
 		TweenScale ts = gameObject.GetComponent<TweenScale>();
 		// Removes the ping-pong tween from SetSelection and resets the scale.
 		DestroyObject(ts);
-		transform.localScale = Vector2.one;
+		transform.localScale = Vector3.one;
 	}
 }
