@@ -188,7 +188,7 @@ public class DoubleButtonControl : MonoBehaviour
     
     private void SendResult()
     {
-        // Nothing is sent when the game ends with no press made.
+        // Nothing is sent when the game ends with no press made, or again once it has been sent.
         if (currentHit == 0)
             return;
             
@@ -199,6 +199,7 @@ public class DoubleButtonControl : MonoBehaviour
         };
 
         GameServer.current.Request("games/bonus_choice", "POST", data, OnChois);
+        currentHit = 0;
     }
     
     private void OnChois(RequestData req)

@@ -246,5 +246,10 @@ public class BonusGameTests : GameTest
 		Assert.Equal(5060, Player.current.money1);
 		PressDouble();
 		Assert.Equal(5060, Player.current.money1);
+		// A spin right after the loss sends that game's result no second time.
+		EngineHost.RunFor(0.3f);
+		Spin();
+		EngineHost.RunFor(0.5f);
+		Assert.Equal(2, Paths.Count(p => p == "games/bonus_choice"));
 	}
 }
