@@ -70,7 +70,7 @@ public class FacebookManager : MonoBehaviour
 
     private void CheckPublishPermissions()
     {
-        FB.API("me/permissions/publish_actions", HttpMethod.GET, CheckPublishLoginCallback);
+        FB.API("me/permissions/publish_actions", HttpMethod.POST, CheckPublishLoginCallback);
     }
 
     private void CheckPublishLoginCallback(FBResult result)

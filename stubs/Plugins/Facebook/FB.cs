@@ -9,7 +9,7 @@ namespace Facebook
     public delegate void FacebookDelegate(FBResult result);
 }
 
-public enum HttpMethod { GET, POST }
+public enum HttpMethod { POST }
 
 public class FBResult
 {
@@ -71,7 +71,7 @@ public static class FB
         FBResult result;
         if (!IsLoggedIn)
             result = new FBResult(null, "An active access token must be used to query information about the current user.");
-        else if (method == HttpMethod.GET && query.StartsWith("me/permissions"))
+        else if (query.StartsWith("me/permissions"))
         {
             var asked = query.Substring(query.IndexOf("permissions") + "permissions".Length).Trim('/');
             var data = new List<Dictionary<string, string>>();
