@@ -9,7 +9,7 @@ using Xunit;
 public class ShopTests : GameTest
 {
 	[Fact]
-	public void P1_TheCoinShopBuysThroughGooglePlayAndThePlayerGetsTheServersCoins()
+	public void TheCoinShopBuysThroughGooglePlayAndThePlayerGetsTheServersCoins()
 	{
 		ToLobby("shop_google");
 		int purchased = 0;
@@ -33,7 +33,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void P2_OnAmazonAPaidPurchaseIsFulfilledAndSentWithTheUsersReceipt()
+	public void OnAmazonAPaidPurchaseIsFulfilledAndSentWithTheUsersReceipt()
 	{
 		Start();
 		Game.current.gamePlatform = EGamePlatform.Amazon;
@@ -64,7 +64,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void P4_EveryPurchaseKeptFromBeforeIsSettledWithTheServer()
+	public void EveryPurchaseKeptFromBeforeIsSettledWithTheServer()
 	{
 		// The store no longer holds them, so each consume fails and the queue must go on.
 		Start();
@@ -79,7 +79,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void A2_TheAdMobBannerShows()
+	public void TheAdMobBannerShows()
 	{
 		ToLobby();
 		BannerView.OnScreen.Clear();
@@ -89,7 +89,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void P3_TheExtraShopShowsCountsAndFirstPricesAndBuysAWild()
+	public void TheExtraShopShowsCountsAndFirstPricesAndBuysAWild()
 	{
 		ToSlot("shop_extra");
 		Click(Object.FindObjectsOfType<ExtraSymbolsControl>().Single(), "AddButton");
@@ -108,7 +108,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void P5_APromotionInASpinShowsTheShopAndTheSpinGoesOnWhenItCloses()
+	public void APromotionInASpinShowsTheShopAndTheSpinGoesOnWhenItCloses()
 	{
 		ToSlot("shop_promotion");
 		Spin();
@@ -122,7 +122,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void A1_AdsInSpinRepliesPlayAdMobThenAdColonyAndTheSpinGoesOn()
+	public void AdsInSpinRepliesPlayAdMobThenAdColonyAndTheSpinGoesOn()
 	{
 		ToSlot("shop_ads");
 		int shown = InterstitialAd.ShownCount;

@@ -5,7 +5,7 @@ using Xunit;
 public class SlotPartsTests : GameTest
 {
 	[Fact]
-	public void G9_TheCoinFliesFromTheReelIntoThePanelCounterAndTheQueueGoesOn()
+	public void TheCoinFliesFromTheReelIntoThePanelCounterAndTheQueueGoesOn()
 	{
 		ToSlot("slotparts_coin");
 		GamePanelController panel = GamePanelController.current;
@@ -22,7 +22,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G10_TheArtefactDialogShowsTheLevelsImageAndItsCloseLetsTheQueueGoOn()
+	public void TheArtefactDialogShowsTheLevelsImageAndItsCloseLetsTheQueueGoOn()
 	{
 		ToSlot("slotparts_artefact");
 		Spin();
@@ -34,7 +34,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G11_RateUsOpensTheStoreAndTheQueueGoesOn()
+	public void RateUsOpensTheStoreAndTheQueueGoesOn()
 	{
 		ToSlot("slotparts_rateus");
 		Spin();
@@ -59,7 +59,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G13_LeavingWithCoinsLeftAsksFirstContinueStaysExitGoesToTheLobby()
+	public void LeavingWithCoinsLeftAsksFirstContinueStaysExitGoesToTheLobby()
 	{
 		ToSlot("slotparts_coin");
 		Spin();
@@ -92,7 +92,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G14_TheMachinesMusicLoopsACuePlaysItsClipAndMusicOffFadesIt()
+	public void TheMachinesMusicLoopsACuePlaysItsClipAndMusicOffFadesIt()
 	{
 		ToSlot();
 		AudioSource music = Playing("backgroundNormal");
@@ -109,7 +109,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G15_TheExperienceBarAndLevelFollowTheSpinsPlayerState()
+	public void TheExperienceBarAndLevelFollowTheSpinsPlayerState()
 	{
 		ToSlot("slotparts_exp");
 		ExperienceControl exp = Object.FindObjectsOfType<ExperienceControl>().Single();
@@ -125,7 +125,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G16_ExtraIconsShowWhatThePlayerHoldsAndAddOpensTheExtraShop()
+	public void ExtraIconsShowWhatThePlayerHoldsAndAddOpensTheExtraShop()
 	{
 		ToSlot("slotparts_extra");
 		ExtraSymbolsControl extra = Object.FindObjectsOfType<ExtraSymbolsControl>().Single();
@@ -138,7 +138,7 @@ public class SlotPartsTests : GameTest
 	}
 
 	[Fact]
-	public void G17_ABoostBoughtWithGemsLocksTheBoostsUntilItEndsThenTooFewGemsOpenMoneyFinish()
+	public void ABoostBoughtWithGemsLocksTheBoostsUntilItEndsThenTooFewGemsOpenMoneyFinish()
 	{
 		ToSlot("slotparts_boost");
 		BoostControl boost = Object.FindObjectsOfType<BoostControl>().Single();
