@@ -32,7 +32,7 @@ public class AutoSpinSelector : MonoBehaviour
     }
     public void Show()
     {
-        TweenPosition tp = TweenPosition.Begin(this.gameObject, 0.3f, this.visiblePosition);
+        TweenPosition.Begin(this.gameObject, 0.3f, this.visiblePosition);
     }
     public void OnSelect(GameObject sender)
     {

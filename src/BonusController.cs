@@ -121,8 +121,7 @@ public class BonusController : MonoBehaviour
 		if (mess.fields.ContainsKey("money1"))
 		{
 			float bonus = mess.ToFloat("money1");
-			EDialogType type = EDialogType.BonusBuyback;
-			DialogManager.ShowDialog(type, 
+			DialogManager.ShowDialog(EDialogType.BonusBuyback, 
 				new System.Collections.Generic.Dictionary<string, object>{{"bonus", string.Format("{0:0.##}", bonus)}});
 		}
 		

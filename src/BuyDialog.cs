@@ -45,7 +45,7 @@ public class BuyDialog : DialogBase {
         SetHeaderText();
 
         // Any type other than coins, including extra, gets the gems icon.
-        Sprite iconSprite = (int)dialogType == (int)EBuyDialogType.coins ? coins : gems;
+        Sprite iconSprite = dialogType == EBuyDialogType.coins ? coins : gems;
 
         foreach (Price data in priceList) {
             // The template is cloned while still active so the clones start active. It is hidden

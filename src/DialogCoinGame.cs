@@ -373,8 +373,7 @@ public class DialogCoinGame : DialogBase
     {
         if (req.isSuccess)
         {
-            JSON jsonData = req.Result;
-            StartCoroutine(WaitAndCloseDialog(jsonData));
+            StartCoroutine(WaitAndCloseDialog(req.Result));
         }
         else
         {

@@ -44,7 +44,7 @@ public class DialogManager : MonoBehaviour
 
         // The prefab must be named exactly like the enum value under Resources/Dialogs.
         var dialogPrefab = Resources.Load<GameObject>("Dialogs/" + dialogType.ToString());
-        GameObject dialogGO = (GameObject)Instantiate(dialogPrefab, Vector3.zero, Quaternion.identity);
+        GameObject dialogGO = Instantiate(dialogPrefab, Vector3.zero, Quaternion.identity);
         DialogBase dialogBase = dialogGO.GetComponent<DialogBase>();
 
         if (dialogBase.dialogPanel != null)

@@ -287,9 +287,7 @@ public class MessageShowAds : EventMessage {
 	public MessageShowAds(JSON json) {
 		playingTime = 0.1f;
 		JSON options = json.ToJSON("options");
-         string adstype = options.ToString("kind");
-		// parsing ads type
-         AdsType = AdsController.ParseAdsType(adstype);
+         AdsType = AdsController.ParseAdsType(options.ToString("kind"));
     }
 }
 

@@ -64,8 +64,7 @@ public class FreeSpinsControl : MonoBehaviour
 		   }
 		   else
 		   {
-            TweenValue tv = freeSpinsCount.GetComponent<TweenValue>();
-            Destroy(tv);
+            Destroy(freeSpinsCount.GetComponent<TweenValue>());
 			freeSpinsCount.text = SlotGame.current.free_spins.ToString();
 		   }
         }
@@ -74,8 +73,7 @@ public class FreeSpinsControl : MonoBehaviour
     private void OnFinishTweenLabel()
     {
     	freeSpinsCount.text = SlotGame.current.free_spins.ToString();	
-    	TweenValue tv = freeSpinsCount.GetComponent<TweenValue>();
-    	Destroy(tv);
+    	Destroy(freeSpinsCount.GetComponent<TweenValue>());
     }
     
     private void OnSpin(EventMessage mes)

@@ -245,8 +245,7 @@ public class Game : MonoBehaviour
             }
             if (req.Result.fields.ContainsKey("player"))
             {
-                var json = req.Result.ToJSON("player");
-                Player.UpdatePlayer(json);
+                Player.UpdatePlayer(req.Result.ToJSON("player"));
             }
         }
     }

@@ -96,7 +96,7 @@ public class GamePanelController : MonoBehaviour
 		coins.transform.localScale = Vector2.one;
 		coins.GetComponent<UI2DSprite>().sprite2D = symb.symbol.normalSprite;
 		coins.GetComponent<UI2DSprite>().MakePixelPerfect();
-		TweenPosition tp = TweenPosition.Begin(coins, 0.5f, Vector3.zero);
+		TweenPosition.Begin(coins, 0.5f, Vector3.zero);
 		StartCoroutine(AnimateCoin(coins));
 	}
 	/// <summary>

@@ -68,9 +68,8 @@ public class MapDialog : DialogBase
 
     private void InitMap()
     {
-        foreach (MapObject obj in mapObjects)
+        foreach (MapObject item in mapObjects)
         {
-            MapObject item = obj;
             GameInfo info = Game.current.gameList.Find(g => g.id == item.id);
             item.Init(info);
         }
@@ -162,12 +161,11 @@ public class MapDialog : DialogBase
     {
         yield return new WaitForSeconds(1);
 
-        int type = (int)EDialogType.UnlockNewSlot;
         Dictionary<string, object> paramss = new Dictionary<string, object>();
         // The title key uses the 1-based game number.
         paramss.Add("locationName", Localization.Get("MUSEUM_GAME_TITLE_" + (new_game_id+1)));
 
-        DialogManager.ShowDialog((EDialogType)type, paramss);
+        DialogManager.ShowDialog(EDialogType.UnlockNewSlot, paramss);
     }
 
     public override bool OnBackPress()

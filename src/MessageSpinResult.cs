@@ -44,8 +44,7 @@ public class MessageSpinResult : EventMessage
 
 		if(jsonData.fields.ContainsKey("state"))
 		{
-			JSON gameState = jsonData.ToJSON("state");
-			SlotGame.current.ParseGameState(gameState);
+			SlotGame.current.ParseGameState(jsonData.ToJSON("state"));
 		}
 
 		if(jsonData.fields.ContainsKey("reels"))

@@ -45,7 +45,7 @@ public class OtherGamesDialog : DialogBase {
 		foreach(OtherGamesInfo info in infoList) {
 			// Each clone joins the template's parent. The template is then hidden, so only the
 			// clones show.
-			OtherGamesDialogItem newItem = (OtherGamesDialogItem)Instantiate(blankItem);
+			OtherGamesDialogItem newItem = Instantiate(blankItem);
 			newItem.transform.SetParent(blankItem.transform.parent);
 			newItem.transform.localScale = Vector3.one;
 

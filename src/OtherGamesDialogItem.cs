@@ -22,8 +22,7 @@ public class OtherGamesDialogItem : MonoBehaviour {
 		// A cached image is applied at once. Otherwise the downloader calls SetItemTexture when
 		// the texture arrives.
 		if(GameCache.isCached(info.image_url)) {
-			Texture2D texture = GameCache.LoadTexture(info.image_url);
-			SetItemTexture(texture);
+			SetItemTexture(GameCache.LoadTexture(info.image_url));
 		} else {
 			TextureDownloader.Load(info.image_url, SetItemTexture, true);
 		}

@@ -43,7 +43,7 @@ public class PrizeSlotObject : MonoBehaviour {
 
 	public void ShowPrize ()
 	{
-		TweenAlpha t = TweenAlpha.Begin(currentCoin.gameObject, 1f,0);
+		TweenAlpha.Begin(currentCoin.gameObject, 1f,0);
 	}
 
 }

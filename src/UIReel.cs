@@ -248,7 +248,7 @@ public class UIReel : MonoBehaviour
             for (int z = 0; z < symbols_on_reel.Count; z++)
             {
                 KeyValuePair<int, UISymbol> symbol_pair = symbols_on_reel.ElementAt(z);
-                symbol_pair.Value.MoveToPosition(finish_pos + (Vector3)delta * (count - (int)symbol_pair.Key), null, 0.01f);
+                symbol_pair.Value.MoveToPosition(finish_pos + (Vector3)delta * (count - symbol_pair.Key), null, 0.01f);
             }
                 
             OnReelStopSingle();
@@ -348,7 +348,7 @@ public class UIReel : MonoBehaviour
                 for (int i = 0; i < symbols_on_reel.Count; i++)
                 {
                     KeyValuePair<int, UISymbol> symbol_pair = symbols_on_reel.ElementAt(i);
-                    symbol_pair.Value.MoveToPosition(finish_pos + (Vector3)delta * (count - (int)symbol_pair.Key), callback, RollBackTime);
+                    symbol_pair.Value.MoveToPosition(finish_pos + (Vector3)delta * (count - symbol_pair.Key), callback, RollBackTime);
                     callback = null;
                 }
             }

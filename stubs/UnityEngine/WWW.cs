@@ -26,7 +26,7 @@ namespace UnityEngine
         string m_Error;
         AssetBundle m_Bundle;
 
-        public WWW(string url) : this(url, (byte[])null, null) { }
+        public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Url = url;
