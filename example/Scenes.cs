@@ -60,7 +60,7 @@ public static partial class Scenes
 		return s;
 	}
 
-	static readonly Assembly[] wired = { typeof(GameObject).Assembly, typeof(UIWidget).Assembly };
+	static readonly Assembly[] wiredAssemblies = { typeof(GameObject).Assembly, typeof(UIWidget).Assembly };
 
 	public static void Wire(Component c)
 	{
@@ -76,7 +76,7 @@ public static partial class Scenes
 					f.SetValue(c, Child(c.gameObject, f.Name).transform);
 				else if (ft == typeof(Sprite))
 					f.SetValue(c, BlankSprite(f.Name));
-				else if (typeof(Component).IsAssignableFrom(ft) && wired.Contains(ft.Assembly) && !ft.IsAbstract)
+				else if (typeof(Component).IsAssignableFrom(ft) && wiredAssemblies.Contains(ft.Assembly) && !ft.IsAbstract)
 					f.SetValue(c, Child(c.gameObject, f.Name).AddComponent(ft));
 			}
 	}

@@ -79,9 +79,9 @@ namespace UnityEngine
                 if (!(c is Transform)) map[c] = go.AttachRaw((Component)Activator.CreateInstance(c.GetType(), true));
             foreach (Transform child in src.transform.children)
             {
-                GameObject cc = CopyTree(child.gameObject, map);
-                cc.isAsset = false;
-                cc.transform.SetParentRaw(go.transform);
+                GameObject childCopy = CopyTree(child.gameObject, map);
+                childCopy.isAsset = false;
+                childCopy.transform.SetParentRaw(go.transform);
             }
             return go;
         }
