@@ -15,10 +15,10 @@ public class AdsAdMob : IAdsPlatform
 
 	public AdsAdMob()
 	{
-		GoogleAdsManager.OnInterstitialLoaded += IsLoaded;
-		GoogleAdsManager.OnInterstitialFiled += IsLoadedFiled;
-		GoogleAdsManager.OnInterstitialClosed += IsClosed;
-		GoogleAdsManager.OnInterstitialOpened += IsShow;
+		GoogleAdsManager.OnInterstitialLoaded += OnInterstitialLoaded;
+		GoogleAdsManager.OnInterstitialFiled += OnInterstitialFailed;
+		GoogleAdsManager.OnInterstitialClosed += OnInterstitialClosed;
+		GoogleAdsManager.OnInterstitialOpened += OnInterstitialOpened;
 
 		GoogleAdsManager.OnBannerLoaded += OnBannerLoaded;
 		GoogleAdsManager.OnBannerShow += OnBannerShow;
@@ -26,33 +26,33 @@ public class AdsAdMob : IAdsPlatform
 	}
 	~AdsAdMob()
 	{
-		GoogleAdsManager.OnInterstitialLoaded -= IsLoaded;
-		GoogleAdsManager.OnInterstitialFiled -= IsLoadedFiled;
-		GoogleAdsManager.OnInterstitialClosed -= IsClosed;
-		GoogleAdsManager.OnInterstitialOpened -= IsShow;
+		GoogleAdsManager.OnInterstitialLoaded -= OnInterstitialLoaded;
+		GoogleAdsManager.OnInterstitialFiled -= OnInterstitialFailed;
+		GoogleAdsManager.OnInterstitialClosed -= OnInterstitialClosed;
+		GoogleAdsManager.OnInterstitialOpened -= OnInterstitialOpened;
 
 		GoogleAdsManager.OnBannerLoaded -= OnBannerLoaded;
 		GoogleAdsManager.OnBannerShow -= OnBannerShow;
 		GoogleAdsManager.OnBannerFiled -= OnBannerFiled;
 	}
 
-	void IsLoaded()
+	void OnInterstitialLoaded()
 	{
 		if (Game.debug) Debug.LogWarning("############# AdMob loaded");
 		// Every loaded interstitial is shown at once.
 		GoogleAdsManager.current.ShowInterstitial();
 	}
-	void IsClosed()
+	void OnInterstitialClosed()
 	{
 		if (Game.debug) Debug.LogWarning("############# AdMob close");
 		isShowed = false;
 	}
-	void IsLoadedFiled()
+	void OnInterstitialFailed()
 	{
-		if (Game.debug) Debug.LogWarning("############# AdMob IsLoadedFiled");
+		if (Game.debug) Debug.LogWarning("############# AdMob OnInterstitialFailed");
 		isShowed = false;
 	}
-	void IsShow()
+	void OnInterstitialOpened()
 	{
 		wasShowed = true;
 	}

@@ -108,8 +108,8 @@ public class BonusController : MonoBehaviour
     
 	private void ParseRequest(JSON json)
 	{
-		JSON mess = json.ToJSON("bonus");
-		TimerBonus.StartTimer(mess.ToInt("time_left"));
+		JSON bonusJson = json.ToJSON("bonus");
+		TimerBonus.StartTimer(bonusJson.ToInt("time_left"));
 		
 		if (json.fields.ContainsKey("player")) 
 		{
@@ -118,9 +118,9 @@ public class BonusController : MonoBehaviour
 		
 		// A money1 field in the bonus object is shown as the collected amount, formatted to at
 		// most two decimals, e.g. 12.5 shows as "12.5".
-		if (mess.fields.ContainsKey("money1"))
+		if (bonusJson.fields.ContainsKey("money1"))
 		{
-			float bonus = mess.ToFloat("money1");
+			float bonus = bonusJson.ToFloat("money1");
 			DialogManager.ShowDialog(EDialogType.BonusBuyback, 
 				new System.Collections.Generic.Dictionary<string, object>{{"bonus", string.Format("{0:0.##}", bonus)}});
 		}

@@ -103,8 +103,8 @@ public class DailyBonusController : MonoBehaviour
 			Player.UpdatePlayer(json.ToJSON("player"));
 		}
 		
-		JSON mess = json.ToJSON("daily_bonus");		
-		TimerDailyBonus.StartTimer(mess.ToInt("time_left"));
+		JSON dailyBonus = json.ToJSON("daily_bonus");		
+		TimerDailyBonus.StartTimer(dailyBonus.ToInt("time_left"));
 		
 		if (TimerDailyBonus.current == null)
 		{

@@ -13,7 +13,7 @@ public class DialogBoxGame : DialogBase {
     public Sprite box_close;
     public Sprite box_open;
 
-    private GameObject selectedPrize;
+    private GameObject selectedBox;
 
     public Sprite spriteCoin;
     public Sprite spriteGem;
@@ -57,7 +57,7 @@ public class DialogBoxGame : DialogBase {
             boxes[i].GetComponent<UIButton>().isEnabled = false;
         }
 
-        selectedPrize = sender;
+        selectedBox = sender;
         StartCoroutine(ShowPrizes());
     }
 
@@ -68,13 +68,13 @@ public class DialogBoxGame : DialogBase {
     IEnumerator ShowPrizes() {
         yield return new WaitForSeconds(0.5f);
 
-        ShowSinglePrize(true, selectedPrize);
+        ShowSinglePrize(true, selectedBox);
 
         yield return new WaitForSeconds(2f);
 
-        foreach (GameObject trans in boxes) {
-            if (trans != selectedPrize)
-                ShowSinglePrize(false, trans);
+        foreach (GameObject boxObject in boxes) {
+            if (boxObject != selectedBox)
+                ShowSinglePrize(false, boxObject);
         }
 
         yield return new WaitForSeconds(1f);
@@ -82,19 +82,19 @@ public class DialogBoxGame : DialogBase {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("game", "boxes");
         // The choice sent is the award number, which is the box's list position plus one.
-        parameters.Add("choice", prizes[selectedPrize].id);
+        parameters.Add("choice", prizes[selectedBox].id);
         parameters.Add("game_id", Game.current.currentGame.game_id);
 
         GameServer.current.Request("games/bonus_choice", "POST", parameters, OnChois);
     }
 
-    void ShowSinglePrize(bool isSelected, GameObject trans) {
+    void ShowSinglePrize(bool isSelected, GameObject boxObject) {
         // Raised once per revealed box, so six boxes raise it six times.
         EventAggregator.CallEvent(ESlotEvent.SlotEventBonusCollect, null);
 
-        BoxPrize prize = prizes[trans];
+        BoxPrize prize = prizes[boxObject];
 
-        UI2DSprite box = trans.GetComponent<UI2DSprite>();
+        UI2DSprite box = boxObject.GetComponent<UI2DSprite>();
         box.sprite2D = box_open;
 
         Transform prizeClone = GameObject.Instantiate(prizeContent);
@@ -105,7 +105,7 @@ public class DialogBoxGame : DialogBase {
 
         // Parent first, then zero the local position and scale, so the prize starts at the box
         // centre and grows from nothing.
-        prizeClone.SetParent(trans.transform);
+        prizeClone.SetParent(boxObject.transform);
         prizeClone.localPosition = Vector2.zero;
         prizeClone.localScale = Vector2.zero;
 

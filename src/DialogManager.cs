@@ -58,23 +58,23 @@ public class DialogManager : MonoBehaviour
         return dialogBase;
     }
 
-    public static int GetSortingOrderForNewDialog(bool use_max_depht = false)
+    public static int GetSortingOrderForNewDialog(bool use_max_depth = false)
     {
         int sortingOrder = 0;
 
-        UIPanel[] canvases = FindObjectsOfType<UIPanel>();
-        if (canvases.Length > 0)
+        UIPanel[] panels = FindObjectsOfType<UIPanel>();
+        if (panels.Length > 0)
         {
-            if (use_max_depht)
+            if (use_max_depth)
             {
-                canvases.ToList().ForEach(delegate(UIPanel c)
+                panels.ToList().ForEach(delegate(UIPanel c)
                 {
                     if (c.depth > sortingOrder) sortingOrder = c.depth;
                 });
             }
             else
             {
-                canvases.ToList().ForEach(delegate(UIPanel c)
+                panels.ToList().ForEach(delegate(UIPanel c)
                 {
                     if (c.name != "UITransition")
                     if (c.depth > sortingOrder) sortingOrder = c.depth;

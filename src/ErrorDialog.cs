@@ -4,7 +4,7 @@ using UnityEngine;
 public class ErrorDialog : DialogBase
 {
     public UILabel descrText;
-    private RequestData rd;
+    private RequestData request;
 
     public override EDialogType GetDialogType()
     {
@@ -13,20 +13,20 @@ public class ErrorDialog : DialogBase
 
     public override void Init(Dictionary<string, object> parameters)
     {
-        rd = (RequestData) parameters["request"];
+        request = (RequestData) parameters["request"];
         // Error details are shown only in debug builds; the retry request is kept either way.
         if (!Game.debug) return;
-        if (rd != null && rd.www != null )
+        if (request != null && request.www != null )
         {
             // When there is no transport error, the server's "error" field from the response body
             // is shown.
-            if (null == rd.www.error)
+            if (null == request.www.error)
             {
-                descrText.text = new JSON(rd.www.text).ToString("error");
+                descrText.text = new JSON(request.www.text).ToString("error");
             }
-            else if (rd.www.error != null)
+            else if (request.www.error != null)
             {
-                descrText.text = rd.www.error;
+                descrText.text = request.www.error;
             }
         }
     }
@@ -40,7 +40,7 @@ public class ErrorDialog : DialogBase
     {
         // Closes before retrying so a failing retry can open a new error dialog.
         CloseDialog();
-        GameServer.current.OnRetry(rd);
+        GameServer.current.OnRetry(request);
     }
 
     public override bool OnBackPress()

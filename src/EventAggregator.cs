@@ -20,7 +20,7 @@ public class EventAggregator : MonoBehaviour {
 		DontDestroyOnLoad(eventObject);
 	}
 
-	int current_event_id = 0;
+	int current_event_index = 0;
 	public bool queueIsRuning = false;
 	public bool queueIsPaused = false;
 	[Space(10)]
@@ -136,7 +136,7 @@ public class EventAggregator : MonoBehaviour {
 		// the loop rereads Count.
 		if(current.queueIsRuning) return;
 
-		current.current_event_id = 0;
+		current.current_event_index = 0;
 		current.StartCoroutine("RunQueue");
 	}
 
@@ -148,7 +148,7 @@ public class EventAggregator : MonoBehaviour {
 		current.StopCoroutine("RunQueue");
 		
 		current.queueEvents.Clear();
-		current.current_event_id = 0;
+		current.current_event_index = 0;
 		current.queueIsPaused = false;
 	}
 
@@ -161,27 +161,27 @@ public class EventAggregator : MonoBehaviour {
 		while(queueIsRuning && queueEvents.Count>0) {
 			if(queueEvents.Count == 0) yield break;
 			//seach loop
-			if(queueEvents[current_event_id].eventType == ESlotEvent.QueueEventFinishLoop) {
+			if(queueEvents[current_event_index].eventType == ESlotEvent.QueueEventFinishLoop) {
 				queueEvents.ForEach(evn => {
 					if(evn.eventType == ESlotEvent.QueueEventStartLoop) {
-						current_event_id = queueEvents.IndexOf(evn);
+						current_event_index = queueEvents.IndexOf(evn);
 					}
 				});
 			}
 			//call event
-			CallEvent(queueEvents[current_event_id].eventType, queueEvents[current_event_id].message);
+			CallEvent(queueEvents[current_event_index].eventType, queueEvents[current_event_index].message);
 			//check pause
 			while(queueIsPaused) {
 				yield return new WaitForSeconds(0.1f);
 			}
 			//check end
-			if(current_event_id >= queueEvents.Count) {
+			if(current_event_index >= queueEvents.Count) {
 				break;
 			}
 			//wait for timer
-			yield return new WaitForSeconds(queueEvents[current_event_id].time);
-			current_event_id++;
-			if(current_event_id >= queueEvents.Count) break;
+			yield return new WaitForSeconds(queueEvents[current_event_index].time);
+			current_event_index++;
+			if(current_event_index >= queueEvents.Count) break;
 		}
 		queueIsRuning = false;
 	}

@@ -335,10 +335,10 @@ public class MessageShowLines : EventMessage {
 
 //Message for open promotion
 public class MessageShowPromotion : EventMessage {
-	public PromotionWindowData pwd;
+	public PromotionWindowData promotion;
 
 	public MessageShowPromotion(JSON json) {
-		pwd = new PromotionWindowData(json);
+		promotion = new PromotionWindowData(json);
 	}
 }
 

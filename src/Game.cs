@@ -78,7 +78,7 @@ public class Game : MonoBehaviour
 	[NonSerialized][HideInInspector]
 	public string GooglePushToken = "null";
 
-    AssetBundle currentSceneAssetBandle;
+    AssetBundle currentSceneAssetBundle;
 
     void Awake()
     {
@@ -208,16 +208,16 @@ public class Game : MonoBehaviour
     {
         // The previous scene bundle is unloaded together with its loaded assets before the next
         // one is fetched.
-        if (currentSceneAssetBandle != null)
+        if (currentSceneAssetBundle != null)
         {
-            currentSceneAssetBandle.Unload(true);
+            currentSceneAssetBundle.Unload(true);
         }
         WWW www = new WWW(scenePath);
         yield return www;
-        string[] ss = www.assetBundle.GetAllScenePaths();
-        currentSceneAssetBandle = www.assetBundle;
+        string[] scenePaths = www.assetBundle.GetAllScenePaths();
+        currentSceneAssetBundle = www.assetBundle;
 
-        currentSceneAssetBandle.LoadAsset(ss[0]);
+        currentSceneAssetBundle.LoadAsset(scenePaths[0]);
 
         SceneManager.LoadScene(sceneName);
     }

@@ -90,14 +90,14 @@ public class GamePanelController : MonoBehaviour
 	{
 		MessageHighlightCoin msg = (MessageHighlightCoin)mes;
 		UISymbol symb = SlotGame.current.GetSymbolOnReel(msg.reel_id, msg.pos_on_reel);
-		GameObject coins = new GameObject("COIN", new System.Type[]{typeof(UI2DSprite)});
-		coins.transform.SetParent(this.transform);
-		coins.transform.position = symb.transform.position;
-		coins.transform.localScale = Vector2.one;
-		coins.GetComponent<UI2DSprite>().sprite2D = symb.symbol.normalSprite;
-		coins.GetComponent<UI2DSprite>().MakePixelPerfect();
-		TweenPosition.Begin(coins, 0.5f, Vector3.zero);
-		StartCoroutine(AnimateCoin(coins));
+		GameObject coin = new GameObject("COIN", new System.Type[]{typeof(UI2DSprite)});
+		coin.transform.SetParent(this.transform);
+		coin.transform.position = symb.transform.position;
+		coin.transform.localScale = Vector2.one;
+		coin.GetComponent<UI2DSprite>().sprite2D = symb.symbol.normalSprite;
+		coin.GetComponent<UI2DSprite>().MakePixelPerfect();
+		TweenPosition.Begin(coin, 0.5f, Vector3.zero);
+		StartCoroutine(AnimateCoin(coin));
 	}
 	/// <summary>
 	/// The steps run in a fixed order: show the panel, move the coin onto the counter, update,

@@ -4,7 +4,7 @@ using UnityEngine;
 public class GameSound : MonoBehaviour
 {
 	private AudioSource audio;
-    private bool faded = false;
+    private bool fading = false;
     private float fade_time = 0.3f;
     public float volume = 1.0f;
     private float fade_coef = 3.33f;
@@ -95,7 +95,7 @@ public class GameSound : MonoBehaviour
         if (this == null)
             return;
 
-        faded = true;
+        fading = true;
         // Linear ramp from the current volume to zero: volume 0.6 over 0.3 s drops 2 per second.
         fade_coef = audio.volume / fade_time;
         this.fade_time = fade_time;
@@ -103,12 +103,12 @@ public class GameSound : MonoBehaviour
 
     void Update()
     {
-        if (faded)
+        if (fading)
         {
             fade_time -= Time.deltaTime;
             if (fade_time <= 0)
             {
-                faded = false;
+                fading = false;
                 Destroy(gameObject);
             }
             else

@@ -20,20 +20,20 @@ public class LevelUpDialog : DialogBase
 
     public override void Init(Dictionary<string, object> parameters)
     {
-        MessageLevelUpWindow mlu = (MessageLevelUpWindow) parameters["message"]; 
-        levelText.text = mlu.level.ToString();
+        MessageLevelUpWindow levelUp = (MessageLevelUpWindow) parameters["message"]; 
+        levelText.text = levelUp.level.ToString();
 
         string str = Localization.Get("TEXT_NEW_LVL_FEATURES_1");
         // The second features line is added only while the max bet is 25 or less.
-        if (mlu.max_level_bet <= 25)
+        if (levelUp.max_level_bet <= 25)
         {
             str += "\n" + Localization.Get("TEXT_NEW_LVL_FEATURES_2");
         }
-        str = str.Replace("&max_lines", mlu.max_level_lines.ToString());
-        str = str.Replace("&max_bet", mlu.max_level_bet.ToString());
+        str = str.Replace("&max_lines", levelUp.max_level_lines.ToString());
+        str = str.Replace("&max_bet", levelUp.max_level_bet.ToString());
         featuresText.text = str;
 
-        bonusText.text = mlu.reward.ToString();
+        bonusText.text = levelUp.reward.ToString();
         //---social---
 
         Soomla.Profile.Provider provider = SocialManager.current.GetCurrentProvider();

@@ -46,15 +46,15 @@ public class Mach3Dialog : DialogBase
     /// <summary>
     /// Stores the won counts for the later collect request; replayCost is not used here.
     /// </summary>
-    public void ShowWinDialog(int c_count, int w_count, int s_count, int replayCost)
+    public void ShowWinDialog(int coinCount, int wildCount, int scatterCount, int replayCost)
     {
-        parameters["bonus_wild"] = w_count;
-        parameters["bonus_scatter"] = s_count;
-        parameters["bonus_money1"] = c_count;
+        parameters["bonus_wild"] = wildCount;
+        parameters["bonus_scatter"] = scatterCount;
+        parameters["bonus_money1"] = coinCount;
 
-        coinsText.text = Localization.Get("TEXT_WIN_RESULT_MATCH3_COINS").Replace("&value", c_count.ToString());
-        scatterText.text = "+" + s_count;
-        wildText.text = "+" + w_count;
+        coinsText.text = Localization.Get("TEXT_WIN_RESULT_MATCH3_COINS").Replace("&value", coinCount.ToString());
+        scatterText.text = "+" + scatterCount;
+        wildText.text = "+" + wildCount;
 
         wonResultDialog.gameObject.SetActive(true);
     }

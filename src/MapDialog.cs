@@ -161,11 +161,11 @@ public class MapDialog : DialogBase
     {
         yield return new WaitForSeconds(1);
 
-        Dictionary<string, object> paramss = new Dictionary<string, object>();
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
         // The title key uses the 1-based game number.
-        paramss.Add("locationName", Localization.Get("MUSEUM_GAME_TITLE_" + (new_game_id+1)));
+        parameters.Add("locationName", Localization.Get("MUSEUM_GAME_TITLE_" + (new_game_id+1)));
 
-        DialogManager.ShowDialog(EDialogType.UnlockNewSlot, paramss);
+        DialogManager.ShowDialog(EDialogType.UnlockNewSlot, parameters);
     }
 
     public override bool OnBackPress()

@@ -98,15 +98,15 @@ public class MessageSpinResult : EventMessage
 		// Only entries that carry a "line" field add to lines. Every entry still becomes a
 		// WinCombination, so lines can be shorter than winCombinations.
 		JSON[] combinations = json.ToArray<JSON>("list");
-		List<int> mLines = new List<int>();
+		List<int> winLines = new List<int>();
 		for (int i = 0; i < combinations.Length; i++)
 		{
 			if (combinations[i].fields.ContainsKey("line")) {
-				mLines.Add(combinations[i].ToInt("line"));
+				winLines.Add(combinations[i].ToInt("line"));
 			}
 			winCombinations.Add(new WinCombination(combinations[i], winResultInt));
 		}
-		lines = mLines.ToArray();
+		lines = winLines.ToArray();
 	}
 
 	/// <summary>
@@ -119,22 +119,22 @@ public class MessageSpinResult : EventMessage
 		commands = new List<EventInQueue>();
 		shiftCommands = new List<EventInQueue>();
 
-		JSON[] mCommands = json.ToArray<JSON>("commands");
+		JSON[] commandsJson = json.ToArray<JSON>("commands");
 		MessageStartBonusGame bonusGameMessage = null;
 		MessageGameAvailable gameAvailableMessage = null;
 
-		for(int i = 0; i < mCommands.Length; ++i)
+		for(int i = 0; i < commandsJson.Length; ++i)
 		{
-			string commandName = mCommands[i].ToString("name");
+			string commandName = commandsJson[i].ToString("name");
 
 			switch(commandName)
 			{
 				case "HighlightSymbols":
-					commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightSymbols, new MessageHightLightSymbols(mCommands[i])));
+					commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightSymbols, new MessageHightLightSymbols(commandsJson[i])));
 					break;
 
 				case "StartBonusGame":
-					bonusGameMessage = new MessageStartBonusGame(mCommands[i]);
+					bonusGameMessage = new MessageStartBonusGame(commandsJson[i]);
 					if (!bonusGameMessage.isDoubleGame) {
 						// A bonus game stops autospin at parse time, before the queue plays it.
 						// The double game leaves autospin running.
@@ -147,11 +147,11 @@ public class MessageSpinResult : EventMessage
 					break;
 
 				case "StartFreeSpins":
-					commands.Add(CreateCommand(ESlotEvent.SlotEventStartFreeSpins, new MessageStartFreeSpins(mCommands[i])));
+					commands.Add(CreateCommand(ESlotEvent.SlotEventStartFreeSpins, new MessageStartFreeSpins(commandsJson[i])));
 					break;
 
 				case "ShowPromotionWindow":
-                    MessageShowPromotion messagePromotion = new MessageShowPromotion(mCommands[i]);
+                    MessageShowPromotion messagePromotion = new MessageShowPromotion(commandsJson[i]);
                     // The very short playing time lets the queue move on to the pause that follows
                     // at once.
                     messagePromotion.playingTime = 0.01f;
@@ -160,21 +160,21 @@ public class MessageSpinResult : EventMessage
 					break;
 
 				case "ShowFreeSpinsWin":
-					commands.Add(CreateCommand(ESlotEvent.SlotEventShowFreeSpinsWin, new MessageFreeSpinsResult(mCommands[i])));
+					commands.Add(CreateCommand(ESlotEvent.SlotEventShowFreeSpinsWin, new MessageFreeSpinsResult(commandsJson[i])));
 					break;
 
 				case "ShowLevelUpBonus":
-					commands.Add(CreateCommand(ESlotEvent.SlotEventLevelUp, new MessageLevelUpWindow(mCommands[i])));
+					commands.Add(CreateCommand(ESlotEvent.SlotEventLevelUp, new MessageLevelUpWindow(commandsJson[i])));
 					commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
 					break;
 
 				case "HighlightCoin":
-					commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightCoin, new MessageHighlightCoin(mCommands[i])));
+					commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightCoin, new MessageHighlightCoin(commandsJson[i])));
 					commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
 					break;
 
                 case "NewGameAvailable":
-                    gameAvailableMessage = new MessageGameAvailable(mCommands[i]);
+                    gameAvailableMessage = new MessageGameAvailable(commandsJson[i]);
                     commands.Add(CreateCommand(ESlotEvent.SlotEventShowGameAvailableWin, gameAvailableMessage));
                     commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
                     break;
@@ -185,7 +185,7 @@ public class MessageSpinResult : EventMessage
                     break;
                 
 				case "LockReel":
-					MessageLockReels messageLockReels = new MessageLockReels(mCommands[i]);
+					MessageLockReels messageLockReels = new MessageLockReels(commandsJson[i]);
 					// The lock is applied immediately and is also queued, so reels lock before the
 					// stop and the queued event replays it later.
 					EventAggregator.CallEvent(ESlotEvent.SlotEventLockReels, messageLockReels);
@@ -193,23 +193,23 @@ public class MessageSpinResult : EventMessage
 					break;
 
 				case "ShiftReel":
-					MessageShiftReel messageShiftReel = new MessageShiftReel(mCommands[i]);
+					MessageShiftReel messageShiftReel = new MessageShiftReel(commandsJson[i]);
 					// Shift commands go to their own list, apart from the main queue.
 					shiftCommands.Add(CreateCommand(ESlotEvent.SlotEventShiftReel, messageShiftReel));
 					break;
 
                 case "HighlightBigSymbols":
-                    commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightBigSymbolStart, new MessageHightLightBigSymbols(mCommands[i])));
+                    commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightBigSymbolStart, new MessageHightLightBigSymbols(commandsJson[i])));
                     commands.Add(CreateCommand(ESlotEvent.SlotEventHighlightBigSymbolFinish, new MessageEmpty(0.5f)));
                     break;
 
                 case "ShowArtefactsLevelUp":
-                    commands.Add(CreateCommand(ESlotEvent.SlotEventShowArtefact, new MessageShowArtefact(mCommands[i])));
+                    commands.Add(CreateCommand(ESlotEvent.SlotEventShowArtefact, new MessageShowArtefact(commandsJson[i])));
                     commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
                     break;
 
                 case "ShowAds":
-                    commands.Add(CreateCommand(ESlotEvent.ShowAds, new MessageShowAds(mCommands[i])));
+                    commands.Add(CreateCommand(ESlotEvent.ShowAds, new MessageShowAds(commandsJson[i])));
                     commands.Add(CreateCommand(ESlotEvent.QueueEventPause, null));
                     break;
 			}

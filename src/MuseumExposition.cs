@@ -100,23 +100,23 @@ public class MuseumExposition : MonoBehaviour
                 }
             }
 
-            WWW wwww = new WWW(artefactsPath);
+            WWW www = new WWW(artefactsPath);
 
             // Yields until the WWW request finishes.
-            yield return wwww;
-            if (wwww.error == null)
+            yield return www;
+            if (www.error == null)
             {
-                image.mainTexture = wwww.texture;
+                image.mainTexture = www.texture;
                 image.transform.localScale = Vector2.one;
                 image.MakePixelPerfect();
             }
             else
             {
-                Debug.LogWarning(wwww.error);
+                Debug.LogWarning(www.error);
             }
 
             // Disposed only after the texture has been assigned.
-            wwww.Dispose();
+            www.Dispose();
         }
         yield return 0;
     }

@@ -19,9 +19,9 @@ public class OtherGamesController : MonoBehaviour
 		current = this;
 	}
 
-    public static void Init(Action _OnOtherGameInited)
+    public static void Init(Action onInited)
     {
-        current.OnOtherGameInited = _OnOtherGameInited;
+        current.OnOtherGameInited = onInited;
         GameServer.current.Request("other_games/list", "POST", current.OnLoadOtherGames);
 
     }
@@ -98,10 +98,10 @@ public class OtherGamesController : MonoBehaviour
 
 	public OtherGamesInfo GetRandomDirect()
 	{
-		int num = UnityEngine.Random.Range(0, otherGamesListDirect.Count);
+		int index = UnityEngine.Random.Range(0, otherGamesListDirect.Count);
 
 		if(otherGamesListDirect.Count > 0)
-			return otherGamesListDirect [num];
+			return otherGamesListDirect [index];
 
 		return null;
 	}

@@ -106,12 +106,12 @@ public class PriceManager : MonoBehaviour
 
     void OnShowPromotion(EventMessage mes)
     {
-        StartCoroutine(ShowPromotion(((MessageShowPromotion)mes).pwd));
+        StartCoroutine(ShowPromotion(((MessageShowPromotion)mes).promotion));
     }
 
-    IEnumerator ShowPromotion(PromotionWindowData pwd)
+    IEnumerator ShowPromotion(PromotionWindowData promotion)
     {
-        DialogBase dialog = OpenShopDialog(pwd.dialogType);
+        DialogBase dialog = OpenShopDialog(promotion.dialogType);
         while (dialog != null)
             yield return null;
 

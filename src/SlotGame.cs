@@ -29,7 +29,7 @@ public class SlotGame : MonoBehaviour {
 	private float m_free_spins_win = 0;
 	private int m_coins = 0;
 	[System.NonSerialized]
-	public int activeExDept = 0;
+	public int activeExDepth = 0;
 
 	public int lines {
 		get { 
@@ -60,7 +60,7 @@ public class SlotGame : MonoBehaviour {
 		}
 	}
 
-	public float maxBet {
+	public float totalBet {
 		get {
 			// Total stake per spin, e.g. 20 lines at bet 0.5 gives 10.
 			return m_lines * m_bet;
@@ -158,9 +158,9 @@ public class SlotGame : MonoBehaviour {
 	private float m_bet = 1;
 
 	[System.NonSerialized]
-	public  int normalDept = -10;
+	public  int normalDepth = -10;
 	[System.NonSerialized]
-	public  int activeDept = -6;
+	public  int activeDepth = -6;
 
 		
 
@@ -610,8 +610,8 @@ public class SlotGame : MonoBehaviour {
 		EventAggregator.AddEventToQueue(ESlotEvent.SlotEventWin, currentSpinResult, 0.1f);
 
 		
-		foreach(EventInQueue eise in currentSpinResult.shiftCommands) {
-			EventAggregator.AddEventToQueue(eise.eventType, eise.message, eise.message == null ? 0.1f : eise.message.playingTime);
+		foreach(EventInQueue command in currentSpinResult.shiftCommands) {
+			EventAggregator.AddEventToQueue(command.eventType, command.message, command.message == null ? 0.1f : command.message.playingTime);
 		}
 
 		// Without commands the spin button frees early; with them only after they run.
@@ -634,8 +634,8 @@ public class SlotGame : MonoBehaviour {
 			EventAggregator.AddEventToQueue (ESlotEvent.QueueEventPause, null, 0.1f);
 		}
 
-		foreach(EventInQueue eise in currentSpinResult.commands) {
-			EventAggregator.AddEventToQueue(eise.eventType, eise.message, eise.message == null ? 0.1f : eise.message.playingTime);
+		foreach(EventInQueue command in currentSpinResult.commands) {
+			EventAggregator.AddEventToQueue(command.eventType, command.message, command.message == null ? 0.1f : command.message.playingTime);
 		}
 
 		EventAggregator.AddEventToQueue(ESlotEvent.SlotEventUnlockButtons, null, 0.1f);	
@@ -648,9 +648,9 @@ public class SlotGame : MonoBehaviour {
 		if(currentSpinResult.winCombinations.Count > 0) {
 			EventAggregator.AddEventToQueue(ESlotEvent.QueueEventStartLoop, null, 0.1f);
 		}
-		foreach(WinCombination we in currentSpinResult.winCombinations) {
-			we.color = SlotLineController.GetLineColor(we.line_id);			
-			EventAggregator.AddEventToQueue(ESlotEvent.SlotEventShowWinCombination, new MessageWinCombination(we), we.playingTime);
+		foreach(WinCombination combination in currentSpinResult.winCombinations) {
+			combination.color = SlotLineController.GetLineColor(combination.line_id);			
+			EventAggregator.AddEventToQueue(ESlotEvent.SlotEventShowWinCombination, new MessageWinCombination(combination), combination.playingTime);
 		}
 		
 		if(currentSpinResult.winCombinations.Count > 0) {

@@ -5,10 +5,10 @@ using UnityEngine;
 [RequireComponent(typeof(AudioSource))]
 public class SoundBackground : MonoBehaviour 
 {
-	private bool startded = false;
+	private bool started = false;
     public List<string> levelsForPlay = new List<string>();
     private AudioSource audio;
-    private bool faded = false;
+    private bool fading = false;
     private bool fadeIn = false;
     private float fade_time = 0.3f;
     private float fade_coef = 3.33f;
@@ -62,9 +62,9 @@ public class SoundBackground : MonoBehaviour
             audio.enabled =false;
         }
 
-        faded = false;
+        fading = false;
         audio.playOnAwake = false;
-        startded = true;
+        started = true;
 
         // Removed again in OnDestroy.
         EventAggregator.AddListener(ESlotEvent.SlotEventSettingsMusicOn, OnMusicEnable);
@@ -77,7 +77,7 @@ public class SoundBackground : MonoBehaviour
             return;
 
         fadeIn = false;
-        faded = true;
+        fading = true;
         // Linear ramp to zero: volume 1 over 0.5 s drops 2 per second.
         fade_coef = audio.volume / fade_time;
         this.fade_time = fade_time;
@@ -89,7 +89,7 @@ public class SoundBackground : MonoBehaviour
             return;
 
         fadeIn = true;
-        faded = true;
+        fading = true;
         // Rate for a full 0-to-1 rise, starting from the current volume, so a partly faded track
         // returns sooner; 0.3 s gives 3.33 per second.
         fade_coef = 1.0f / fade_time;
@@ -98,13 +98,13 @@ public class SoundBackground : MonoBehaviour
 
     void Update()
     {
-        if (faded)
+        if (fading)
         {
             if (fadeIn)
             {
                 if (audio.volume >= 1)
                 {
-                    faded = false;
+                    fading = false;
                 }
                 else
                 {
@@ -118,7 +118,7 @@ public class SoundBackground : MonoBehaviour
                 fade_time -= Time.deltaTime;
                 if (fade_time <= 0)
                 {
-                    faded = false;
+                    fading = false;
                     // Paused rather than destroyed, so the same object can resume in a later
                     // scene.
                     audio.Pause();
@@ -146,7 +146,7 @@ public class SoundBackground : MonoBehaviour
                 audio.Play();
                 FadeIn(0.3f);
             }
-            else if (faded)
+            else if (fading)
             {
                 FadeIn(0.3f);
             }

@@ -12,9 +12,9 @@ public class UIBezierLine : UITexture {
 	
 	public BezierLine line;
 
-	private List<Vector3> v = new List<Vector3>();
-	private List<Vector2> u = new List<Vector2>();
-	private List<Color> c = new List<Color>();
+	private List<Vector3> quadVertices = new List<Vector3>();
+	private List<Vector2> quadUVs = new List<Vector2>();
+	private List<Color> quadColors = new List<Color>();
 
 	private float half_width = 8f;
 
@@ -56,9 +56,9 @@ public class UIBezierLine : UITexture {
 	/// Clears the buffers, then draws segments 0 to maxSegment-1.
 	/// </summary>
 	public void FillLine(int maxSegment) {
-		v = new List<Vector3>();
-		u = new List<Vector2>();
-		c = new List<Color>();
+		quadVertices = new List<Vector3>();
+		quadUVs = new List<Vector2>();
+		quadColors = new List<Color>();
 		for (int j = 0; j < maxSegment; j++)
 		{
 			FillSegment(line, j);
@@ -88,18 +88,18 @@ public class UIBezierLine : UITexture {
 		Vector3 a21 = point2 + UILineRenderer.RotateVector((point2-point1).normalized * half_width, 90);
 		Vector3 a22 = point2 + UILineRenderer.RotateVector((point2-point1).normalized * half_width, -90f);
 
-		v.Add(a11);
-		v.Add(a12);
-		v.Add(a21);
-		v.Add(a22);
-		u.Add(u2);
-		u.Add(new Vector2(u2.x, u1.y));
-		u.Add(u1);
-		u.Add(new Vector2(u1.x, u2.y));
-		c.Add(Color.white);
-		c.Add(Color.white);
-		c.Add(Color.white);
-		c.Add(Color.white);
+		quadVertices.Add(a11);
+		quadVertices.Add(a12);
+		quadVertices.Add(a21);
+		quadVertices.Add(a22);
+		quadUVs.Add(u2);
+		quadUVs.Add(new Vector2(u2.x, u1.y));
+		quadUVs.Add(u1);
+		quadUVs.Add(new Vector2(u1.x, u2.y));
+		quadColors.Add(Color.white);
+		quadColors.Add(Color.white);
+		quadColors.Add(Color.white);
+		quadColors.Add(Color.white);
 	}
 
 	/// <summary>
@@ -107,8 +107,8 @@ public class UIBezierLine : UITexture {
 	/// </summary>
 	public override void OnFill (BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
 	{
-		v.ForEach(vv => verts.Add(vv)); 
-		u.ForEach(uu => uvs.Add(uu));
-		c.ForEach(cc => cols.Add(cc));
+		quadVertices.ForEach(vv => verts.Add(vv)); 
+		quadUVs.ForEach(uu => uvs.Add(uu));
+		quadColors.ForEach(cc => cols.Add(cc));
 	}
 }

@@ -136,8 +136,8 @@ public class UIMatchDesk : MonoBehaviour
 		{
 			if( gameProcess )
 			{
-				float deltaTime = Time.time - startTime;
-				float timeLeft = timer - deltaTime;
+				float elapsed = Time.time - startTime;
+				float timeLeft = timer - elapsed;
 				if( timeLeft < 0 )
 				{
 					timeLeft = 0;
@@ -173,7 +173,7 @@ public class UIMatchDesk : MonoBehaviour
 			{
 				var pos = GetItemPosition(x,y);
 				// Spawns one full board height (784 = 7*112) above its cell and drops in.
-				var item = pos; item.y+= pxlSize.y;
+				var startPos = pos; startPos.y+= boardSize.y;
 				var gen = GenerateItem();			
 				// Cells are filled column by column, so the cells to the left and above are
 				// already set. At most one id can appear twice in three cells, so each direction
@@ -184,20 +184,20 @@ public class UIMatchDesk : MonoBehaviour
 					gen = GenerateItem();
 					checkResult = CheckSpriteOnGenerate(gen.id,x,y);
 				}
-				MatchItem mi = new MatchItem(gen, item, deskTransform);
+				MatchItem mi = new MatchItem(gen, startPos, deskTransform);
 				matrix[x,y] = mi;
 				mi.MoveToPosition(pos,0.4f);
 			}
 	}
 
-	private Vector2 pxlSize = new Vector2(784,784);
-	private Vector2 celSize = new Vector2(112,112);	
+	private Vector2 boardSize = new Vector2(784,784);
+	private Vector2 cellSize = new Vector2(112,112);	
 	
 	public Vector2 GetItemPosition(int x, int y)
 	{
 		var pos = Vector2.zero;
-		pos.x = celSize.x*x + celSize.x*0.5f;
-		pos.y = -celSize.y*y - celSize.y*0.5f;
+		pos.x = cellSize.x*x + cellSize.x*0.5f;
+		pos.y = -cellSize.y*y - cellSize.y*0.5f;
 		return pos;
 	}
 	
@@ -205,15 +205,15 @@ public class UIMatchDesk : MonoBehaviour
 	{			
 		// The int overload excludes the upper bound, so ids 0..5. An id 4 or 5 becomes its wild or
 		// scatter variant 20% of the time, so a wild has a chance of 1/6*0.2 ≈ 3.3%.
-		var gen = Random.Range(0,6);
+		var id = Random.Range(0,6);
 		
-		if(gen >= 4)
+		if(id >= 4)
 		{
 			var chance = Random.Range(0,100);
 			if(chance < 20)
-				gen += 2;
+				id += 2;
 		}
-		return itemCache[gen];
+		return itemCache[id];
 	}
 	
 	bool CheckSpriteOnGenerate(int id, int x, int y)
@@ -303,10 +303,10 @@ public class UIMatchDesk : MonoBehaviour
 	
 	bool SwapContainsCombination(MatchItem item1, Position pos1, MatchItem item2, Position pos2)
 	{
-		return ContainsConbinationForSymbol(item1, pos1) || ContainsConbinationForSymbol(item2, pos2);
+		return ContainsCombinationForSymbol(item1, pos1) || ContainsCombinationForSymbol(item2, pos2);
 	}
 	
-	bool ContainsConbinationForSymbol(MatchItem item, Position pos)
+	bool ContainsCombinationForSymbol(MatchItem item, Position pos)
 	{
 		int same = 0;
 		// Any three consecutive cells in a five-cell window centred on pos include pos, so a hit
@@ -361,12 +361,12 @@ public class UIMatchDesk : MonoBehaviour
 		int combo = 1;
 		while(containsWonCombination)
 		{
-			var count = GetWonCombinations();
-			containsWonCombination = count.Count > 0;
+			var combinations = GetWonCombinations();
+			containsWonCombination = combinations.Count > 0;
 			if(containsWonCombination)
 			{
-				count = CalcWonResult(count, combo);
-				RemoveWonCombinations(count);
+				combinations = CalcWonResult(combinations, combo);
+				RemoveWonCombinations(combinations);
 				yield return new WaitForSeconds(0.3f);
 				// The gravity fill treats null cells as gaps left by the removal above.
 				GenerateNewItems();
@@ -392,7 +392,7 @@ public class UIMatchDesk : MonoBehaviour
 		for(int x = 0; x < 7; x++)
 			for(int y = 0; y < 7; y++)
 			{
-				var pos = GetItemPosition(x,y); pos.y+= pxlSize.y;
+				var pos = GetItemPosition(x,y); pos.y+= boardSize.y;
 				matrix[x,y].MoveToPosition(pos,0.4f);
 			}
 		yield return new WaitForSeconds(0.6f);
@@ -406,12 +406,12 @@ public class UIMatchDesk : MonoBehaviour
 	List<List<MatchItem>> CalcWonResult(List<List<MatchItem>> lstAll, int combo)
 	{
 		List<List<MatchItem>> wonFinal = new List<List<MatchItem>>();
-		bool fin = true;
+		bool merged = true;
 		// Groups sharing an item, such as L or T shapes, merge into one until no pair overlaps.
 		// One merge can create a new overlap, so the loop repeats.
-		while(fin)
+		while(merged)
 		{
-			fin = false;
+			merged = false;
 			for(int i = lstAll.Count-1; i>= 0; i--)
 			{
 				if(lstAll[i] != null)
@@ -429,7 +429,7 @@ public class UIMatchDesk : MonoBehaviour
 								items.Add(item);
 							lstAll[i] = items;
 							lstAll[j] = null;
-							fin = true;
+							merged = true;
 						}
 					}
 				}
@@ -451,9 +451,9 @@ public class UIMatchDesk : MonoBehaviour
 			// Payout is round((n-2)^1.5)*3*scoreCoef*betCoeff, truncated, at least 1, then
 			// multiplied by combo. With both coefficients at 1: n=3 gives 3, n=4 gives 9, n=5
 			// gives 15, and n=5 at combo 2 gives 30.
-			int count = (int)(Mathf.Round( Mathf.Pow(lst.Count-2,1.5f) ) * (scoreCoef*3) * betCoeff);
-			count = Mathf.Max(1, count) * combo;
-			score += count;
+			int payout = (int)(Mathf.Round( Mathf.Pow(lst.Count-2,1.5f) ) * (scoreCoef*3) * betCoeff);
+			payout = Mathf.Max(1, payout) * combo;
+			score += payout;
 			foreach(var it in lst)
 			{
 				if(it.itemType == EMatch3ItemType.scatter)

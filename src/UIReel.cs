@@ -31,7 +31,7 @@ public class UIReel : MonoBehaviour
     /// before the next landing step in SetNextSymbol.
     /// </summary>
     int stop_position = -1;                                                        // position after which will be reel stop
-    float RollBackCoeff = 0.2f;
+    float rollBackDistance = 0.2f;
     float RollBackTime = 0.2f;
     float speed = 1;                                                            // current speed of reel
     Vector3 last_delta = Vector3.zero;                                            // delta for last frame
@@ -112,7 +112,7 @@ public class UIReel : MonoBehaviour
             return;
 
         reelMode = EReelMode.start_stop;
-        RollBackCoeff = stopScenario.bounceImpositionPxl;
+        rollBackDistance = stopScenario.bounceImpositionPxl;
         RollBackTime = stopScenario.bounceDuration;
 
         // A stop-button press without anticipation arms the landing at once. Every other stop
@@ -333,9 +333,9 @@ public class UIReel : MonoBehaviour
         {
             last_delta = delta * speed * t;
             delta_in_stop_mode += last_delta;
-            // After locking, the reel runs on by RollBackCoeff (stopScenario.bounceImpositionPxl)
+            // After locking, the reel runs on by rollBackDistance (stopScenario.bounceImpositionPxl)
             // and then tweens back to its rows.
-            if (delta_in_stop_mode.magnitude > RollBackCoeff)
+            if (delta_in_stop_mode.magnitude > rollBackDistance)
             {
                 reelMode = EReelMode.rotate_back;
                 // The callback goes to the first symbol only, so OnReelStopSingle runs once per
@@ -472,11 +472,11 @@ public class UIReel : MonoBehaviour
         }
     }
 
-    public Vector3 GetSymbolPosition(int id)
+    public Vector3 GetSymbolPosition(int row)
     {
         // Measured from the reel's own position. With count 3 and delta.y 220, row 0 sits at +440
         // and row 2 at +0.
-        return transform.localPosition + (Vector3)delta * (count - 1 - id);
+        return transform.localPosition + (Vector3)delta * (count - 1 - row);
     }
 
     void OnReceiveWinCombination(EventMessage mes)
@@ -486,16 +486,16 @@ public class UIReel : MonoBehaviour
         // win_symbols holds one int[] per reel index. Reels past its upper bound get nothing.
         if (combMessage.combination.win_symbols.GetUpperBound(0) >= this.id)
         {
-            int[] symbols_id = (int[])combMessage.combination.win_symbols.GetValue(this.id);
-            for (int i = 0; i < symbols_id.Length; i++)
+            int[] rows = (int[])combMessage.combination.win_symbols.GetValue(this.id);
+            for (int i = 0; i < rows.Length; i++)
             {
-                int symbol_id = symbols_id[i];
+                int row = rows[i];
                 // Rows are mirrored when scrolling up. With count 3, row 0 becomes row 2.
-                if (delta.y < 0) { symbol_id = (count - 1) - symbol_id; }
+                if (delta.y < 0) { row = (count - 1) - row; }
                 // The row must be a key in symbols_on_reel, or the indexer throws
                 // KeyNotFoundException.
-                symbols_on_reel[symbol_id].SetActive(combMessage.playingTime, combMessage.combination.color, false, combMessage.combination.animationFrame);
-                activeSymbols.Add(symbols_on_reel[symbol_id]);
+                symbols_on_reel[row].SetActive(combMessage.playingTime, combMessage.combination.color, false, combMessage.combination.animationFrame);
+                activeSymbols.Add(symbols_on_reel[row]);
             }
         }
     }
@@ -506,14 +506,14 @@ public class UIReel : MonoBehaviour
 
         if (mess.win_symbols.GetUpperBound(0) >= this.id)
         {
-            int[] symbols_id = (int[])mess.win_symbols.GetValue(this.id);
+            int[] rows = (int[])mess.win_symbols.GetValue(this.id);
 
-            for (int i = 0; i < symbols_id.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
-                int symbol_id = symbols_id[i];
-                if (delta.y < 0) { symbol_id = (this.count - 1) - symbol_id; }
-                symbols_on_reel[symbol_id].SetActive(mess.hightLightTime, Color.white, false, EAnimationType.frame1);
-                activeSymbols.Add(symbols_on_reel[symbol_id]);
+                int row = rows[i];
+                if (delta.y < 0) { row = (this.count - 1) - row; }
+                symbols_on_reel[row].SetActive(mess.hightLightTime, Color.white, false, EAnimationType.frame1);
+                activeSymbols.Add(symbols_on_reel[row]);
             }
         }
     }
@@ -530,12 +530,12 @@ public class UIReel : MonoBehaviour
         }
     }
 
-    public void AnimateSymbolWhileReelIsLocked(int symbol_id)
+    public void AnimateSymbolWhileReelIsLocked(int row)
     {
         if (Game.debug)
             Debug.LogWarning("####   AnimateSymbolWhileReelIsLocked");
 
-        if (symbols_on_reel.ContainsKey(symbol_id))
-            symbols_on_reel[symbol_id].SetActive(10000, Color.white, true, EAnimationType.frame1);
+        if (symbols_on_reel.ContainsKey(row))
+            symbols_on_reel[row].SetActive(10000, Color.white, true, EAnimationType.frame1);
     }
 }

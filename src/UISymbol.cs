@@ -82,30 +82,30 @@ public class UISymbol : MonoBehaviour
 			SpriteVideoCache.AnimateImage (activeFrame, frameSprite);
 			frameSprite.gameObject.SetActive(true);
 		}
-		EAnimationType textContinueType = EAnimationType.none;
+		EAnimationType textAnimationType = EAnimationType.none;
 		Vector2 positionOffset = Vector2.zero;
 		switch(symbol.activeAnimationType)
 		{
 			case EAnimationType.wild:
-				textContinueType = EAnimationType.wild_text;
+				textAnimationType = EAnimationType.wild_text;
 				positionOffset = SlotGame.current.resourcesPack.wildTextPosition;
 				break;
 			case EAnimationType.bonus:
-				textContinueType = EAnimationType.bonus_text;
+				textAnimationType = EAnimationType.bonus_text;
 				positionOffset = SlotGame.current.resourcesPack.bonusTextPosition;
 				break;
 			case EAnimationType.scatter:
-				textContinueType = EAnimationType.scatter_text;
+				textAnimationType = EAnimationType.scatter_text;
 				positionOffset = SlotGame.current.resourcesPack.scatterTextPosition;
 				break;
 		}
-		if(textContinueType != EAnimationType.none)
+		if(textAnimationType != EAnimationType.none)
 		{
 			if(textSprite == null)
 				textSprite = gameObject.AddChild<SpriteRenderer>();
 			textSprite.sortingOrder = activeDepth + 2;
 			textSprite.transform.localPosition = positionOffset;
-			SpriteVideoCache.AnimateImage (textContinueType, textSprite);
+			SpriteVideoCache.AnimateImage (textAnimationType, textSprite);
 			textSprite.gameObject.SetActive(true);
 		}
 		spriteSymbol.sortingOrder = activeDepth;
@@ -177,7 +177,7 @@ public class UISymbol : MonoBehaviour
 	{
 	}
 
-	void SetSpriteFrame(ref SpriteRenderer srp, Sprite spr, RuntimeAnimatorController anim, int dept, Color color)
+	void SetSpriteFrame(ref SpriteRenderer spriteRenderer, Sprite spr, RuntimeAnimatorController anim, int depth, Color color)
 	{
 	}
 	public void MoveToPosition(Vector3 targetPosition, System.Action onFinish, float time)

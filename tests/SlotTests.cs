@@ -101,7 +101,7 @@ public class SlotTests : GameTest
 		Assert.True(SlotLineController.current.lines.All(l => !l.gameObject.activeSelf));
 		Click("LinesControl", "Plus");
 		Click("BetControl", "MaxBet");
-		Assert.Equal(200f, game.maxBet);
+		Assert.Equal(200f, game.totalBet);
 	}
 
 	[Fact]
