@@ -16,24 +16,24 @@ public class AdsAdMob : IAdsPlatform
 	public AdsAdMob()
 	{
 		GoogleAdsManager.OnInterstitialLoaded += OnInterstitialLoaded;
-		GoogleAdsManager.OnInterstitialFiled += OnInterstitialFailed;
+		GoogleAdsManager.OnInterstitialFailed += OnInterstitialFailed;
 		GoogleAdsManager.OnInterstitialClosed += OnInterstitialClosed;
 		GoogleAdsManager.OnInterstitialOpened += OnInterstitialOpened;
 
 		GoogleAdsManager.OnBannerLoaded += OnBannerLoaded;
 		GoogleAdsManager.OnBannerShow += OnBannerShow;
-		GoogleAdsManager.OnBannerFiled += OnBannerFiled;
+		GoogleAdsManager.OnBannerFailed += OnBannerFailed;
 	}
 	~AdsAdMob()
 	{
 		GoogleAdsManager.OnInterstitialLoaded -= OnInterstitialLoaded;
-		GoogleAdsManager.OnInterstitialFiled -= OnInterstitialFailed;
+		GoogleAdsManager.OnInterstitialFailed -= OnInterstitialFailed;
 		GoogleAdsManager.OnInterstitialClosed -= OnInterstitialClosed;
 		GoogleAdsManager.OnInterstitialOpened -= OnInterstitialOpened;
 
 		GoogleAdsManager.OnBannerLoaded -= OnBannerLoaded;
 		GoogleAdsManager.OnBannerShow -= OnBannerShow;
-		GoogleAdsManager.OnBannerFiled -= OnBannerFiled;
+		GoogleAdsManager.OnBannerFailed -= OnBannerFailed;
 	}
 
 	void OnInterstitialLoaded()
@@ -125,7 +125,7 @@ public class AdsAdMob : IAdsPlatform
 	{
 		GoogleAdsManager.current.ShowBanner();
 	}
-	void OnBannerFiled()
+	void OnBannerFailed()
 	{
 		isBannerShowed = false;
 	}

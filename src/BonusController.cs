@@ -19,7 +19,7 @@ public class BonusController : MonoBehaviour
         // timer state is known.
         SetActive(false);
 		EventAggregator.AddListener(ESlotEvent.SlotEventOnGetBonusInfo, OnGetBonusInfo);		
-		EventAggregator.AddListener(ESlotEvent.SlotEventBonusTimerStarted, OnBonusTimerStarded);				
+		EventAggregator.AddListener(ESlotEvent.SlotEventBonusTimerStarted, OnBonusTimerStarted);				
 		EventAggregator.AddListener(ESlotEvent.SlotEventBonusTimerFinished, OnBonusTimerFinished);
 		EventAggregator.AddListener(ESlotEvent.SlotEventPlayerReinited, Restart);
 	}
@@ -27,7 +27,7 @@ public class BonusController : MonoBehaviour
 	private void OnDestroy()
 	{
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventOnGetBonusInfo, OnGetBonusInfo);
-		EventAggregator.RemoveListener(ESlotEvent.SlotEventBonusTimerStarted, OnBonusTimerStarded);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventBonusTimerStarted, OnBonusTimerStarted);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventBonusTimerFinished, OnBonusTimerFinished);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventPlayerReinited, Restart);
 	}
@@ -50,7 +50,7 @@ public class BonusController : MonoBehaviour
 		}
 		else
 		{
-			OnBonusTimerStarded(null);	
+			OnBonusTimerStarted(null);	
 		}
 	}
 
@@ -131,11 +131,11 @@ public class BonusController : MonoBehaviour
 		}
 		else
 		{
-			OnBonusTimerStarded(null);	
+			OnBonusTimerStarted(null);	
 		}
 	}
 
-	private void OnBonusTimerStarded(EventMessage mes)
+	private void OnBonusTimerStarted(EventMessage mes)
 	{	
 		timerStarted = true;
 		StartCoroutine("TikTimer");

@@ -47,7 +47,7 @@ public class BonusWheel : MonoBehaviour
     private void OnFinish()
     {
         resultDialog.InitContent(prize);
-        resultDialog.CastomShowDialog();
+        resultDialog.CustomShowDialog();
         // Releases the screen input lock that the spin click set.
         Transition.SetLockCollider(false);
         

@@ -24,7 +24,7 @@ public class DailyBonusController : MonoBehaviour
         SetActive(false);
 		EventAggregator.AddListener(ESlotEvent.SlotEventOnGetBonusInfo, OnGetBonusInfo);		
 		EventAggregator.AddListener(ESlotEvent.SlotEventDailyBonusCollect, OnCollectDailyBonus);		
-		EventAggregator.AddListener(ESlotEvent.SlotEventDailyBonusTimerStarted, OnDailyBonusTimerStarded);				
+		EventAggregator.AddListener(ESlotEvent.SlotEventDailyBonusTimerStarted, OnDailyBonusTimerStarted);				
 		EventAggregator.AddListener(ESlotEvent.SlotEventDailyBonusTimerFinished, OnDailyBonusTimerFinished);	
 		EventAggregator.AddListener(ESlotEvent.SlotEventPlayerReinited, Restart);			
 	}
@@ -33,7 +33,7 @@ public class DailyBonusController : MonoBehaviour
 	{
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventOnGetBonusInfo, OnGetBonusInfo);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventDailyBonusCollect, OnCollectDailyBonus);
-		EventAggregator.RemoveListener(ESlotEvent.SlotEventDailyBonusTimerStarted, OnDailyBonusTimerStarded);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventDailyBonusTimerStarted, OnDailyBonusTimerStarted);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventDailyBonusTimerFinished, OnDailyBonusTimerFinished);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventPlayerReinited, Restart);
 	}
@@ -60,7 +60,7 @@ public class DailyBonusController : MonoBehaviour
 		}
 		else
 		{
-			OnDailyBonusTimerStarded(null);	
+			OnDailyBonusTimerStarted(null);	
 		}
 	}
 	
@@ -112,7 +112,7 @@ public class DailyBonusController : MonoBehaviour
 		}
 		else
 		{
-			OnDailyBonusTimerStarded(null);	
+			OnDailyBonusTimerStarted(null);	
 		}
 	}
 	
@@ -127,7 +127,7 @@ public class DailyBonusController : MonoBehaviour
         Transition.SetLockCollider(true);
 	}
 
-	private void OnDailyBonusTimerStarded(EventMessage mes)
+	private void OnDailyBonusTimerStarted(EventMessage mes)
 	{	
 		SetActive(false);
 		timerStarted = true;

@@ -85,7 +85,7 @@ public class DialogBoxGame : DialogBase {
         parameters.Add("choice", prizes[selectedBox].id);
         parameters.Add("game_id", Game.current.currentGame.game_id);
 
-        GameServer.current.Request("games/bonus_choice", "POST", parameters, OnChois);
+        GameServer.current.Request("games/bonus_choice", "POST", parameters, OnChoice);
     }
 
     void ShowSinglePrize(bool isSelected, GameObject boxObject) {
@@ -141,7 +141,7 @@ public class DialogBoxGame : DialogBase {
         TweenScale.Begin(prizeClone.gameObject, 0.5f, Vector2.one * (isSelected ? 1.4f : 1f));
     }
 
-    private void OnChois(RequestData req) {
+    private void OnChoice(RequestData req) {
         // On failure the dialog hides without updating the player or raising QueueEventResume.
         // Both happen only on success.
         if (req.isSuccess) {

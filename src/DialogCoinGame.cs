@@ -219,9 +219,9 @@ public class DialogCoinGame : DialogBase
     /// <summary>
     /// A retry passes false so the risk prompt is not shown again.
     /// </summary>
-    IEnumerator StartStage3(bool whithDialog = true)
+    IEnumerator StartStage3(bool withDialog = true)
     {
-        if (whithDialog)
+        if (withDialog)
         {
             riskDialog.SetActive(true);
         }
@@ -366,10 +366,10 @@ public class DialogCoinGame : DialogBase
 
         // The server settles the result from the choices and money2 spent; the dialog closes even
         // if the request fails.
-        GameServer.current.Request("games/bonus_choice", "POST", parameters, OnChois);
+        GameServer.current.Request("games/bonus_choice", "POST", parameters, OnChoice);
     }
 
-    private void OnChois(RequestData req)
+    private void OnChoice(RequestData req)
     {
         if (req.isSuccess)
         {

@@ -198,11 +198,11 @@ public class DoubleButtonControl : MonoBehaviour
             {"game_id", Game.current.currentGame.game_id},
         };
 
-        GameServer.current.Request("games/bonus_choice", "POST", data, OnChois);
+        GameServer.current.Request("games/bonus_choice", "POST", data, OnChoice);
         currentHit = 0;
     }
     
-    private void OnChois(RequestData req)
+    private void OnChoice(RequestData req)
     {
         if (req.isSuccess)
         {

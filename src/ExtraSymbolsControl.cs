@@ -14,38 +14,38 @@ public class ExtraSymbolsControl : GameBaseControl
     {
         // Sets icons from the player's current counts, since the change events report only later
         // changes.
-        OnWildChage(Player.current.extraWild);
-        OnScatterChage(Player.current.extraScatter);
-        OnBonusChage(Player.current.extraBonus);
+        OnWildChange(Player.current.extraWild);
+        OnScatterChange(Player.current.extraScatter);
+        OnBonusChange(Player.current.extraBonus);
     }
     
-    private void OnWildChage(int count)
+    private void OnWildChange(int count)
     {
         imageWild.enabled = (count > 0);
     }
     
-    private void OnScatterChage(int count)
+    private void OnScatterChange(int count)
     {
         imageScatter.enabled = (count > 0);
     }    
 
-    private void OnBonusChage(int count)
+    private void OnBonusChange(int count)
     {
         imageBonus.enabled = (count > 0);    
     }
 	
 	public override void RegisterListeners()
 	{
-        Player.OnExtraWildChange += OnWildChage;
-        Player.OnExtraScatterChange += OnScatterChage;
-        Player.OnExtraBonusChange += OnBonusChage;
+        Player.OnExtraWildChange += OnWildChange;
+        Player.OnExtraScatterChange += OnScatterChange;
+        Player.OnExtraBonusChange += OnBonusChange;
 	}
 
 	public override void UnregisterListeners()
 	{
-        Player.OnExtraWildChange -= OnWildChage;
-        Player.OnExtraScatterChange -= OnScatterChage;
-        Player.OnExtraBonusChange -= OnBonusChage;
+        Player.OnExtraWildChange -= OnWildChange;
+        Player.OnExtraScatterChange -= OnScatterChange;
+        Player.OnExtraBonusChange -= OnBonusChange;
 	}
 
     public void OnAddButtonClick()

@@ -24,13 +24,13 @@ public class GamePanelController : MonoBehaviour
 		this.closeButton.SetActive(false);
 		EventAggregator.AddListener(ESlotEvent.SlotEventLockButtons, OnLockButtons);
 		EventAggregator.AddListener(ESlotEvent.SlotEventUnlockButtons, OnUnlockButtons);
-		EventAggregator.AddListener(ESlotEvent.SlotEventHighlightCoin, OnRecieveNewCoin);
+		EventAggregator.AddListener(ESlotEvent.SlotEventHighlightCoin, OnReceiveNewCoin);
 	}
 	void OnDestroy()
 	{
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventLockButtons, OnLockButtons);
 		EventAggregator.RemoveListener(ESlotEvent.SlotEventUnlockButtons, OnUnlockButtons);
-		EventAggregator.RemoveListener(ESlotEvent.SlotEventHighlightCoin, OnRecieveNewCoin);
+		EventAggregator.RemoveListener(ESlotEvent.SlotEventHighlightCoin, OnReceiveNewCoin);
 	}
 	void OnLockButtons(EventMessage mes)
 	{
@@ -86,7 +86,7 @@ public class GamePanelController : MonoBehaviour
 	/// <summary>
 	/// Clones the coin symbol's sprite at its reel position, then animates it into the panel.
 	/// </summary>
-	void OnRecieveNewCoin(EventMessage mes)
+	void OnReceiveNewCoin(EventMessage mes)
 	{
 		MessageHighlightCoin msg = (MessageHighlightCoin)mes;
 		UISymbol symb = SlotGame.current.GetSymbolOnReel(msg.reel_id, msg.pos_on_reel);

@@ -11,13 +11,13 @@ public class GoogleAdsManager : MonoBehaviour
     public static GoogleAdsManager current;
 
     public static event Action OnInterstitialLoaded;
-    public static event Action OnInterstitialFiled;
+    public static event Action OnInterstitialFailed;
     public static event Action OnInterstitialOpened;
     public static event Action OnInterstitialClosed;
 
     public static event Action OnBannerLoaded;
     public static event Action OnBannerShow;
-    public static event Action OnBannerFiled;
+    public static event Action OnBannerFailed;
 
     InterstitialAd interstitial;
     BannerView banner;
@@ -40,7 +40,7 @@ public class GoogleAdsManager : MonoBehaviour
 
         interstitial = new InterstitialAd(Game.current.AdMobInterstitialID);
         interstitial.OnAdLoaded += (sender, args) => Raise(OnInterstitialLoaded);
-        interstitial.OnAdFailedToLoad += (sender, args) => { DropInterstitial(); Raise(OnInterstitialFiled); };
+        interstitial.OnAdFailedToLoad += (sender, args) => { DropInterstitial(); Raise(OnInterstitialFailed); };
         interstitial.OnAdOpening += (sender, args) => Raise(OnInterstitialOpened);
         interstitial.OnAdClosed += (sender, args) => { DropInterstitial(); Raise(OnInterstitialClosed); };
         interstitial.LoadAd(new AdRequest.Builder().Build());
@@ -58,7 +58,7 @@ public class GoogleAdsManager : MonoBehaviour
         {
             banner = new BannerView(Game.current.AdMobBannerID, AdSize.SmartBanner, AdPosition.Bottom);
             banner.OnAdLoaded += (sender, args) => { bannerLoaded = true; Raise(OnBannerLoaded); };
-            banner.OnAdFailedToLoad += (sender, args) => { banner.Destroy(); banner = null; Raise(OnBannerFiled); };
+            banner.OnAdFailedToLoad += (sender, args) => { banner.Destroy(); banner = null; Raise(OnBannerFailed); };
             banner.LoadAd(new AdRequest.Builder().Build());
             return;
         }

@@ -6,7 +6,7 @@ using UnityEngine;
 public class SeldatraInterstitialDialog : DialogBase {
     public static Action onInterstitialClosed;
     public static Action onInterstitialShow;
-    public static Action onInterstitialLoadFiled;
+    public static Action onInterstitialLoadFailed;
 
     public UITexture interstitial_texture;
 
@@ -44,8 +44,8 @@ public class SeldatraInterstitialDialog : DialogBase {
             Show();
         }
         else {
-            if (onInterstitialLoadFiled != null)
-                onInterstitialLoadFiled();
+            if (onInterstitialLoadFailed != null)
+                onInterstitialLoadFailed();
             Destroy(gameObject);
         }
         www.Dispose();

@@ -25,7 +25,7 @@ public class SocialManager : MonoBehaviour
         EventAggregator.AddListener(ESlotEvent.SlotEventSocialShare, OnSocialShare);
         EventAggregator.AddListener(ESlotEvent.SlotEventFBInited, OnFBInited);
         EventAggregator.AddListener(ESlotEvent.SlotEventFBLoggedIn, OnFBLoggedIn);
-        EventAggregator.AddListener(ESlotEvent.SlotEventFBLoginFiled, OnFBLoginFiled);
+        EventAggregator.AddListener(ESlotEvent.SlotEventFBLoginFiled, OnFBLoginFailed);
         ProfileEvents.OnLoginFinished += OnLoginFinished;
         ProfileEvents.OnLogoutFinished += OnLogoutFinished;
     }
@@ -37,7 +37,7 @@ public class SocialManager : MonoBehaviour
         EventAggregator.RemoveListener(ESlotEvent.SlotEventSocialShare, OnSocialShare);
         EventAggregator.RemoveListener(ESlotEvent.SlotEventFBInited, OnFBInited);
         EventAggregator.RemoveListener(ESlotEvent.SlotEventFBLoggedIn, OnFBLoggedIn);
-        EventAggregator.RemoveListener(ESlotEvent.SlotEventFBLoginFiled, OnFBLoginFiled);
+        EventAggregator.RemoveListener(ESlotEvent.SlotEventFBLoginFiled, OnFBLoginFailed);
         ProfileEvents.OnLoginFinished -= OnLoginFinished;
         ProfileEvents.OnLogoutFinished -= OnLogoutFinished;
     }
@@ -104,7 +104,7 @@ public class SocialManager : MonoBehaviour
         SetProvider(Provider.FACEBOOK);
     }
 
-    void OnFBLoginFiled(EventMessage mes)
+    void OnFBLoginFailed(EventMessage mes)
     {
         if (currentProvider == Provider.FACEBOOK)
             SetProvider(null);

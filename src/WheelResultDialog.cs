@@ -81,7 +81,7 @@ public class WheelResultDialog : DialogBase {
 	/// <summary>
 	/// ShowDialog is overridden to do nothing, so this is the only path that shows the dialog.
 	/// </summary>
-	public void CastomShowDialog() {
+	public void CustomShowDialog() {
 		base.ShowDialog();
 	}
 
